@@ -6,7 +6,7 @@ public static class TransformExtensions {
 	 * Transform extension that performs a recursive search for the name. Ignores any string with the filter contained in it if 
 	 * filter is not null. You can look for group or prefab tags by using fidn transform named without a filter
 	 */
-	public static Transform FindTransformNamed(this Transform target, string name, string filter) {
+	public static Transform FindTransformNamed(this Transform target, string name, string filter = null) {
 
 
 		if(filter != null && target.name.Contains(filter) == true) {
@@ -28,7 +28,7 @@ public static class TransformExtensions {
 		return null;
 	}
 
-	public static Transform FindTransformWithNameThatContains(this Transform target, string containedString, string filter) {
+	public static Transform FindTransformWithNameThatContains(this Transform target, string containedString, string filter = null) {
 
 		if(filter != null && target.name.Contains(filter) == true) {
 			return null;

@@ -1455,7 +1455,7 @@ public class GameManager : MonoBehaviour
                 assetsNeeded.AddAssetToList(AssetFactory.RegisteredAssetTypes.HamsterSkins, m_hamsterSkinName, m_hamsterSkinName);
             }
 
-            AssetFactory.Instance.LoadAssetGroup(assetsNeeded, LoadAssets);
+            AssetFactory.Instance.LoadAssetGroup(assetsNeeded, LoadAssets, null);
         }
     }
 

@@ -195,9 +195,9 @@ public class GUIViewScrollView : GUIViewTextureTranslator
 				tView.Anchor = new GUIViewAnchor(GUIViewAnchorX.Center, GUIViewAnchorY.Middle);
 				m_target = tView.transform;
 				
-				StateGuiObjects[(int)GUIViewButton.ButtonState.Off].Clear();
+				StateGuiObjects[(int)GUIViewButton.ButtonState.Enabled].Clear();
 				StateGuiObjects[(int)GUIViewButton.ButtonState.OnDown].Clear();
-				StateGuiObjects[(int)GUIViewButton.ButtonState.OnUp].Clear();
+				StateGuiObjects[(int)GUIViewButton.ButtonState.Selected].Clear();
 				tView.ReCalculate();
 			}
 			return m_target;
@@ -321,9 +321,9 @@ public class GUIViewScrollView : GUIViewTextureTranslator
 	
 	private void SetSliderUp()
 	{
-		StateGuiObjects[(int)GUIViewButton.ButtonState.Off].Clear();
+		StateGuiObjects[(int)GUIViewButton.ButtonState.Enabled].Clear();
 		StateGuiObjects[(int)GUIViewButton.ButtonState.OnDown].Clear();
-		StateGuiObjects[(int)GUIViewButton.ButtonState.OnUp].Clear();
+		StateGuiObjects[(int)GUIViewButton.ButtonState.Selected].Clear();
 		
 		ViewAreaManipulating = this;
 		
@@ -455,7 +455,7 @@ public class GUIViewScrollView : GUIViewTextureTranslator
 			yield return new WaitForEndOfFrame();
 			
 			//some users will want to move a view
-			if( CurrentState != GUIViewButton.ButtonState.Off && !m_IgnoreButtonState)
+			if( CurrentState != GUIViewButton.ButtonState.Enabled && !m_IgnoreButtonState)
 			{
 				yield break;
 			}

@@ -124,12 +124,12 @@ public class GUIViewSliderBar : GUIViewTextureTranslator
 		
 		SetSliderFractionalAmount(Vector2.zero);
 
-        StateGuiObjects[(int)GUIViewButton.ButtonState.Off].Clear();
+        StateGuiObjects[(int)GUIViewButton.ButtonState.Enabled].Clear();
         StateGuiObjects[(int)GUIViewButton.ButtonState.OnDown].Clear();
-        StateGuiObjects[(int)GUIViewButton.ButtonState.OnUp].Clear();
+        StateGuiObjects[(int)GUIViewButton.ButtonState.Selected].Clear();
 
-		StateGuiObjects[(int)GUIViewButton.ButtonState.Off].Add(Bar);
-		StateGuiObjects[(int)GUIViewButton.ButtonState.Off].Add(Thumb);
+		StateGuiObjects[(int)GUIViewButton.ButtonState.Enabled].Add(Bar);
+		StateGuiObjects[(int)GUIViewButton.ButtonState.Enabled].Add(Thumb);
         
 		StateGuiObjects[(int)GUIViewButton.ButtonState.OnDown].Add(Bar);
         StateGuiObjects[(int)GUIViewButton.ButtonState.OnDown].Add(Thumb);

@@ -27,7 +27,7 @@ public class TitleScreen : GUIViewButtonEventList
 	
 	public void StartGame(GUIViewButton button)
 	{
-		FadeOut();
+		StartCoroutine(FadeOut());
 	}
 	
 	private IEnumerator FadeOut()

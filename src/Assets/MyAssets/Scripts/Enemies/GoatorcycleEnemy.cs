@@ -205,7 +205,7 @@ public class GoatorcycleEnemy : MonoBehaviour
                 Vector3 desiredEventCameraPosition = m_hamster.transform.position + toHamster * 20f + toEventCamOffset * 15f;
 				// Raise the camera above the hamster
 				desiredEventCameraPosition.y = m_hamster.transform.position.y + 10;
-				GameManager.GetInstance().SwitchToEventCamera(this.gameObject, desiredEventCameraPosition);
+				GameManager.GetInstance().SwitchToEventCamera(this.gameObject, desiredEventCameraPosition, true);
 
 				//based on where goat is choose new state (will go into update state below)
 				if(hamsterIsBehind)

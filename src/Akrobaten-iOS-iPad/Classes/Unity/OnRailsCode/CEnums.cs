@@ -1,0 +1,4 @@
+// The shared enums namespace that RevolvingTarget and TranslatingTarget import; nothing in it is used.
+namespace CEnums
+{
+}
