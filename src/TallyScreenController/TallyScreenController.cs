@@ -549,6 +549,7 @@ public class TallyScreenController : GUIViewButtonEventList
 			break;
 		
 		case TallyState.CountingTotal:
+			m_alreadyTapped = true; // the total and coins are paid from here: a later tap (a button press) must not pay them again
 			if (m_iTotal < 0)
 			{
 				m_iTotal = 0;	

@@ -113,6 +113,7 @@ namespace UnityEngine
 		{
 			AnimationState s = this[animation];
 			if (s == null) return false;
+			m_Started = true; // the automatic play came first in Unity (on enable): a script's Play before the first step wins
 			foreach (AnimationState o in m_States) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.Stop();
 			s.enabled = true; s.weight = 1f;
 			return true;

@@ -17,13 +17,14 @@ namespace UnityEngine
 	{
 		PhysicMaterial m_Shared, m_Inst;
 		public bool isTrigger { get; set; }
-		// As in Unity, reading gives the collider's own copy of its material, named "<name> (Instance)".
+		// As in Unity, reading gives the collider's own copy of its material (or of the default one), named "<name> (Instance)".
 		public PhysicMaterial material
 		{
 			get
 			{
-				if (m_Inst == null && m_Shared != null)
-					m_Inst = new PhysicMaterial(m_Shared.name + " (Instance)") { dynamicFriction = m_Shared.dynamicFriction, staticFriction = m_Shared.staticFriction, bounciness = m_Shared.bounciness };
+				PhysicMaterial shared = m_Shared ?? new PhysicMaterial("Default"); // no material: an instance of the default one
+				if (m_Inst == null)
+					m_Inst = new PhysicMaterial(shared.name + " (Instance)") { dynamicFriction = shared.dynamicFriction, staticFriction = shared.staticFriction, bounciness = shared.bounciness };
 				return m_Inst;
 			}
 			set { m_Shared = value; m_Inst = null; }

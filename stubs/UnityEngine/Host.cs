@@ -40,7 +40,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and resets time, input, prefs, scenes and logs, as a fresh player start.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in GameObject.s_scene) go.m_destroyed = true;
+			foreach (GameObject go in GameObject.s_scene) { go.m_destroyed = true; foreach (Component c in go.m_components) c.m_destroyed = true; }
 			GameObject.s_scene.Clear();
 			s_scenes.Clear(); s_destroyQueue.Clear(); s_pendingAwake.Clear();
 			s_deferAwake = 0; s_pendingLevel = null; s_pendingOp = null;
@@ -161,9 +161,13 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour b in Behaviours()) if (!b.m_started && Runs(b)) { b.m_started = true; Call(b, "Start"); }
 			foreach (MonoBehaviour b in Behaviours()) if (b.m_started && Runs(b)) Call(b, "Update");
-			foreach (MonoBehaviour b in Behaviours()) if (!b.m_destroyed && b.m_gameObject.IsLive) { b.RunInvokes(); b.Resume(false); }
+			foreach (GameObject go in GameObject.s_scene.ToArray()) // Invoke runs on inactive objects too, as in Unity; coroutines don't
+				if (!go.m_destroyed && !go.IsAsset)
+					foreach (Component c in go.m_components.ToArray())
+						if (c is MonoBehaviour && !c.m_destroyed && c.m_awoken) { MonoBehaviour b = (MonoBehaviour)c; b.RunInvokes(); if (!b.m_destroyed && go.IsLive) b.Resume(false); }
 			EngineSystems.Frame(Time.s_deltaTime);
 			foreach (MonoBehaviour b in Behaviours()) if (b.m_started && Runs(b)) Call(b, "LateUpdate");
+			foreach (MonoBehaviour b in Behaviours()) if (b.m_started && Runs(b)) Call(b, "OnGUI"); // once a frame, after rendering
 			foreach (MonoBehaviour b in Behaviours()) if (!b.m_destroyed && b.m_gameObject.IsLive) b.Resume(true);
 			foreach (KeyValuePair<Object, float> d in s_destroyQueue.ToArray())
 				if (d.Value <= Time.s_time) { s_destroyQueue.Remove(d); Object.Kill(d.Key); }

@@ -113,7 +113,7 @@ namespace UnityEngine
 				if (k >= 0) old.RemoveAt(k);
 				Notify(q, k >= 0 ? "Stay" : "Enter");
 			}
-			foreach (Pair q in old) Notify(q, "Exit");
+			foreach (Pair q in old) if (q.a != null && q.b != null) Notify(q, "Exit"); // none for a collider destroyed, as in Unity
 		}
 
 		static bool Dyn(Rigidbody r) { return r != null && !r.isKinematic; }

@@ -48,14 +48,8 @@ public class AimCannon : MonoBehaviour
 	private bool m_forceProjectorOn;
 	private Vector3 m_lastShotVelocity;
 
-	Vector3 m_minRotFwd = Vector3.zero;
-	Vector3 m_maxRotFwd = Vector3.zero;
-	Vector3 m_minPitchFwd = Vector3.zero;
-	Vector3 m_maxPitchFwd = Vector3.zero;
 	float m_angleDiffToPlaySound = 3f;
 	Vector3 m_soundFwd = Vector3.zero;
-	Vector3 m_desiredBaseFwd = Vector3.zero;
-	Vector3 m_desiredFwd = Vector3.zero;
 	Vector2 m_touchOffset = Vector2.zero;
 
 	GameObject m_cannonBase;
@@ -270,58 +264,44 @@ public class AimCannon : MonoBehaviour
 		if(touching)
 		{
 			Camera cam = AimCamera.GetInstance().camera;
+			Transform cannonBase = m_cannonBase.transform;
 			touchPos.x += m_touchOffset.x;
 			touchPos.y += m_touchOffset.y;
 
 			// Turn: the base looks away from the touch, projected on the camera's plane, within the aim camera's edge angle
 			touchPos.z = m_touchSampleDistRot;
-			Vector3 lookDirectionRot = m_cannonBase.transform.position - cam.ScreenToWorldPoint(touchPos);
-			m_desiredBaseFwd = lookDirectionRot - Vector3.Project(lookDirectionRot, m_cannonBase.transform.up);
-			m_desiredBaseFwd.Normalize();
-
-			m_cannonBase.transform.forward = m_desiredBaseFwd;
+			Vector3 lookDirectionRot = cannonBase.position - cam.ScreenToWorldPoint(touchPos);
+			Vector3 desiredBaseFwd = (lookDirectionRot - Vector3.Project(lookDirectionRot, cannonBase.up)).normalized;
+			cannonBase.forward = desiredBaseFwd;
 			m_baseClamp.AlignToGroundNormal();
+			AimCamera.GetInstance().SetDesiredFwd(desiredBaseFwd);
 
-			m_minRotFwd = Quaternion.AngleAxis(-AimCamera.GetInstance().GetMaxEdgeAngle(), m_cannonBase.transform.up) * cam.transform.forward;
-			m_minRotFwd.Normalize();
-			m_maxRotFwd = Quaternion.AngleAxis(AimCamera.GetInstance().GetMaxEdgeAngle(), m_cannonBase.transform.up) * cam.transform.forward;
-			m_maxRotFwd.Normalize();
-
-			AimCamera.GetInstance().SetDesiredFwd(m_desiredBaseFwd);
-
-			if(Vector3.Dot(m_cannonBase.transform.right, m_minRotFwd) > 0f)
+			Vector3 minRotFwd = (Quaternion.AngleAxis(-AimCamera.GetInstance().GetMaxEdgeAngle(), cannonBase.up) * cam.transform.forward).normalized;
+			Vector3 maxRotFwd = (Quaternion.AngleAxis(AimCamera.GetInstance().GetMaxEdgeAngle(), cannonBase.up) * cam.transform.forward).normalized;
+			if(Vector3.Dot(cannonBase.right, minRotFwd) > 0f)
 			{
-				m_cannonBase.transform.LookAt(m_cannonBase.transform.position + m_minRotFwd, m_cannonBase.transform.up);
+				cannonBase.LookAt(cannonBase.position + minRotFwd, cannonBase.up);
 				m_baseClamp.AlignToGroundNormal();
 			}
-			else if(Vector3.Dot(m_cannonBase.transform.right, m_maxRotFwd) < 0f)
+			else if(Vector3.Dot(cannonBase.right, maxRotFwd) < 0f)
 			{
-				m_cannonBase.transform.LookAt(m_cannonBase.transform.position + m_maxRotFwd, m_cannonBase.transform.up);
+				cannonBase.LookAt(cannonBase.position + maxRotFwd, cannonBase.up);
 				m_baseClamp.AlignToGroundNormal();
 			}
 
 			// Pitch: the barrel tilts on the base's right axis, between the min and max pitch angles
-			m_minPitchFwd = Quaternion.AngleAxis(m_minPitchAngle, m_cannonBase.transform.right) * m_cannonBase.transform.forward;
-			m_minPitchFwd.Normalize();
-			m_maxPitchFwd = Quaternion.AngleAxis(-m_maxPitchAngle, m_cannonBase.transform.right) * m_cannonBase.transform.forward;
-			m_maxPitchFwd.Normalize();
-
+			Vector3 minPitchFwd = (Quaternion.AngleAxis(m_minPitchAngle, cannonBase.right) * cannonBase.forward).normalized;
+			Vector3 maxPitchFwd = (Quaternion.AngleAxis(-m_maxPitchAngle, cannonBase.right) * cannonBase.forward).normalized;
 			touchPos.z = m_touchSampleDistPitch;
-			Vector3 lookDirectionPitch = m_cannonBase.transform.position - cam.ScreenToWorldPoint(touchPos);
-			m_desiredFwd = lookDirectionPitch - Vector3.Project(lookDirectionPitch, m_cannonBase.transform.right);
-			m_desiredFwd.Normalize();
-
-			transform.LookAt(transform.position + m_desiredFwd, m_cannonBase.transform.up);
-
-			if(Vector3.Dot(transform.up, m_minPitchFwd) > 0f)
+			Vector3 lookDirectionPitch = cannonBase.position - cam.ScreenToWorldPoint(touchPos);
+			transform.LookAt(transform.position + (lookDirectionPitch - Vector3.Project(lookDirectionPitch, cannonBase.right)).normalized, cannonBase.up);
+			if(Vector3.Dot(transform.up, minPitchFwd) > 0f)
 			{
-				m_desiredFwd = m_minPitchFwd;
-				transform.LookAt(transform.position + m_desiredFwd, m_cannonBase.transform.up);
+				transform.LookAt(transform.position + minPitchFwd, cannonBase.up);
 			}
-			else if(Vector3.Dot(transform.up, m_maxPitchFwd) < 0f)
+			else if(Vector3.Dot(transform.up, maxPitchFwd) < 0f)
 			{
-				m_desiredFwd = m_maxPitchFwd;
-				transform.LookAt(transform.position + m_desiredFwd, m_cannonBase.transform.up);
+				transform.LookAt(transform.position + maxPitchFwd, cannonBase.up);
 			}
 		}
 		else if(touchUp)
@@ -431,6 +411,29 @@ public class AimCannon : MonoBehaviour
 		}
 	}
 
+	// The hat and trail GameManager loaded for the player go on the fired hamster (the skin's attach points when one is worn)
+	private void WearEquippedItems(AttachObject attach)
+	{
+		GameManager manager = GameManager.GetInstance();
+		if(attach == null)
+		{
+			return;
+		}
+		if(manager.GetHamsterSkin() != null)
+		{
+			HamsterModelObjects skin = manager.GetHamsterSkin().GetComponent<HamsterModelObjects>();
+			attach.SetAttachPoints(skin.hatAttachPoint.transform, skin.trailAttachPoint.transform);
+		}
+		if(manager.GetHat() != null)
+		{
+			attach.AttachHat(manager.GetHat());
+		}
+		if(manager.GetTrail() != null)
+		{
+			attach.AttachTrail(manager.GetTrail());
+		}
+	}
+
 	private void FireCannon()
 	{
 		float power = Mathf.Clamp01(m_chargeTime / m_timeToMaxForce);
@@ -438,6 +441,7 @@ public class AimCannon : MonoBehaviour
 		hamsterBall.GetComponent<HamsterTracker>().SetLinearTravelDistance(Mathf.Lerp(m_minFireDist, m_maxFireDist, power));
 		hamsterBall.rigidbody.velocity = m_lastShotVelocity = hamsterBall.transform.forward * Mathf.Lerp(m_minFireVelocity, m_maxFireVelocity, power);
 		GameManager.GetInstance().SetCurrentHamster(hamsterBall);
+		WearEquippedItems(hamsterBall.GetComponent<AttachObject>());
 
 		GameObject burstEffect = Instantiate(m_muzzleBurstEffectPrefab, m_firePos.position, m_firePos.rotation) as GameObject;
 		Destroy(burstEffect, 1.5f);

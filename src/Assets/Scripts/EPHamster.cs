@@ -379,9 +379,8 @@ public class EPHamster : MonoBehaviour {
 
 		float goppies = m_currentSpeed * Time.deltaTime;
 
-		EPManager.GetInstance().AddDistanceTraveled(goppies);
-
 		if(!m_isDead){
+			EPManager.GetInstance().AddDistanceTraveled(goppies);
 			m_groundFollow.CheckForGround();
 		}
 

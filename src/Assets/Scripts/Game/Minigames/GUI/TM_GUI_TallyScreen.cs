@@ -342,7 +342,7 @@ public class TMTallyScreen : GUIViewButtonEventList
  
                 break;
             case TallyState.CountingCoins:
- 
+                if (m_coinsDone) ChangeState(TallyState.Idle);
                 break;
             case TallyState.Idle:
  

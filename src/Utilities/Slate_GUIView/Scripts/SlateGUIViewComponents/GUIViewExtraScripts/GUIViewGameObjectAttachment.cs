@@ -22,6 +22,7 @@ public class GUIViewGameObjectAttachment : GUIView
                 ReCalculate();
             }
         }
+        base.Update();
     }
 
     protected override void ProcessToggle()

@@ -1,0 +1,72 @@
+// J19 warp pipes and event zones: a shortcut pipe takes the flying hamster in and out of its exit pipe, filmed by the event
+// camera the exit pipe's EventZone turns on through GameManager.SwitchToEventCamera.
+using UnityEngine;
+using Xunit;
+
+public class J19_PipesTests : HazardHoleTest
+{
+	static EventZone Zone(string name, Vector3 position, int priority)
+	{
+		Collider trigger = Box(name, position, new Vector3(10, 10, 1), "Air", 0);
+		trigger.isTrigger = true;
+		EventZone zone = trigger.gameObject.AddComponent<EventZone>();
+		zone.m_priority = priority;
+		zone.m_cameraPos = Node(name + "Cam", trigger.transform).gameObject;
+		zone.m_cameraPos.transform.position = position + new Vector3(10, 5, 0);
+		return zone;
+	}
+
+	[Fact]
+	public void J19_ShortcutPipeWarpsTheHamsterToItsExitFilmedByTheEventCamera()
+	{
+		GameObject exit = null;
+		LoadHole(null, () =>
+		{
+			exit = new GameObject("ShortcutPipe");
+			exit.transform.position = new Vector3(40, 0, 80);
+			exit.AddComponent<AudioClipPlayer>();
+			EventZone zone = exit.AddComponent<EventZone>();
+			zone.m_cameraPos = Node("ExitCam", exit.transform).gameObject;
+			zone.m_cameraPos.transform.localPosition = new Vector3(10, 5, 0);
+			Anim(Node("Pipe", exit.transform).gameObject, Clip("Up", 1f), Clip("Down", 0.5f));
+			Node("ShortcutPos", exit.transform).localPosition = new Vector3(0, 3, 0);
+			Collider entrance = Box("ShortcutEntrance", new Vector3(0, 2, 12), new Vector3(4, 4, 1), "Metal", 0);
+			entrance.isTrigger = true;
+			entrance.gameObject.AddComponent<PipeShortcut>().m_shortcut = exit;
+		});
+		GameObject hamster = Fire();
+		Host.RunSeconds(0.5f);
+		Assert.False(hamster.activeSelf);
+		Assert.Equal(1f, AchievementManager.GetInstance().m_achievementDictionary["WarpsUsed"]);
+
+		Host.RunSeconds(1f);
+		Assert.Equal(new Vector3(40, 3, 80), hamster.transform.position);
+		Assert.Equal(EventCamera.GetInstance().camera, Manager.GetCurrentCamera());
+		Assert.Same(hamster, EventCamera.GetInstance().GetTarget());
+		Assert.Same(exit, EventCamera.GetInstance().GetCurrentZone());
+
+		Host.RunSeconds(1.5f);
+		Assert.True(hamster.activeSelf);
+		Assert.False(hamster.rigidbody.isKinematic);
+		Assert.True(hamster.rigidbody.velocity.magnitude > 5f);
+		Host.RunSeconds(5f);
+		Assert.Equal(2, Manager.GetCurrentScore());
+		Assert.True(Vector3.Distance(Manager.GetCannon().GetCannonBase().transform.position, new Vector3(40, 1, 80)) < 20f);
+		NoScriptErrors();
+	}
+
+	// The event camera films the zone of highest priority the flight passes: a later zone of lower priority is ignored.
+	[Theory]
+	[InlineData(2, 1, "ZoneA")]
+	[InlineData(1, 2, "ZoneB")]
+	[InlineData(1, 1, "ZoneB")]
+	public void J19_EventZoneOfLowerPriorityIsIgnored(int first, int second, string filmed)
+	{
+		LoadHole(null, () => { Zone("ZoneA", new Vector3(0, 2, 10), first); Zone("ZoneB", new Vector3(0, 2, 20), second); });
+		GameObject hamster = Fire();
+		Host.RunSeconds(1f);
+		Assert.Equal(EventCamera.GetInstance().camera, Manager.GetCurrentCamera());
+		Assert.Equal(filmed, EventCamera.GetInstance().GetCurrentZone().name);
+		Assert.Same(hamster, EventCamera.GetInstance().GetTarget());
+	}
+}

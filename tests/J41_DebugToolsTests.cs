@@ -1,0 +1,30 @@
+// J41 Debug tools: DetectLeaks (a count of the scene's objects by type, most first), HACK_CameraFixForAndroid.
+using UnityEngine;
+using Xunit;
+
+public class J41_DebugToolsTests : HostTest
+{
+	[Fact]
+	public void J41_DetectLeaksLogsTheSceneObjectCountsMostFirst()
+	{
+		Host.Build(() =>
+		{
+			for (int i = 0; i < 3; i++) Make<Camera>("Camera" + i);
+			for (int i = 0; i < 2; i++) Make<AudioListener>("Listener" + i);
+			Make<DetectLeaks>("DetectLeaks");
+		});
+		Host.RunFrames(1);
+		string counts = Host.Logs[Host.Logs.Count - 1];
+		Assert.Contains("UnityEngine.GameObject: 6\n", counts);
+		Assert.Contains("UnityEngine.Transform: 6\n", counts);
+		Assert.EndsWith("UnityEngine.Camera: 3\nUnityEngine.AudioListener: 2\nDetectLeaks: 1\n", counts);
+	}
+
+	[Fact]
+	public void J41_AndroidCameraFixAsksForADepthTexture()
+	{
+		Camera cam = null;
+		Host.Build(() => { cam = Make<Camera>("MainCamera"); cam.gameObject.AddComponent<HACK_CameraFixForAndroid>(); });
+		Assert.Equal(DepthTextureMode.Depth, cam.depthTextureMode);
+	}
+}
