@@ -9,7 +9,7 @@ public class J17_FreeLookTests : GolfHoleTest
 	[Fact]
 	public void J17_TapLooksAroundFreelyAndTheViewReturnsToTheCannonWhenLeftAlone()
 	{
-		StartHole(gm => GameObject.Find("m_guiCoin").AddComponent<GUIParticleSpawner>().m_particleSystemPrefab = Host.Prefab("CoinSparkle"));
+		StartHole(gm => GameObject.Find("HUD_Coin").AddComponent<GUIParticleSpawner>().m_particleSystemPrefab = Host.Prefab("CoinSparkle"));
 		Vector3 aimPos = Current.transform.position;
 		((GUIParticleSpawner)Object.FindObjectOfType(typeof(GUIParticleSpawner))).SpawnParticles();
 		Host.RunFrames(2);

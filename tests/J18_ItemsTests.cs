@@ -3,12 +3,12 @@
 using UnityEngine;
 using Xunit;
 
-public class J18_ItemsTests : HazardHoleTest
+public class J18_ItemsTests : GolfHoleTest
 {
 	[Fact]
 	public void J18_ParachuteOpensOverTheFlightAndItsCountIsUsedUp()
 	{
-		LoadHole(gm => gm.m_numberOfParachutes = 1);
+		SeaHole(gm => gm.m_numberOfParachutes = 1);
 		Assert.Equal("x1", Hud.m_parachuteText.DisplayText);
 		Aim(30);
 		GameObject hamster = Fire();
@@ -47,7 +47,7 @@ public class J18_ItemsTests : HazardHoleTest
 	public void J18_PepperIsEatenOnGroundButNotOverWater(string ground, bool eaten, int left)
 	{
 		m_fairwayMaterial = ground;
-		LoadHole(gm => gm.m_numberOfJalapenos = 1);
+		SeaHole(gm => gm.m_numberOfJalapenos = 1);
 		GameObject hamster = Fire();
 		Host.RunSeconds(1.5f);
 		Hud.EnableJalapeno(Hud.m_jalBtn);
@@ -64,7 +64,7 @@ public class J18_ItemsTests : HazardHoleTest
 	public void J18_GlueStopsTheHamsterOnGlue()
 	{
 		m_fairwayMaterial = "Glue";
-		LoadHole(gm => gm.m_numberOfGlues = 1);
+		SeaHole(gm => gm.m_numberOfGlues = 1);
 		GameObject hamster = Fire();
 		Host.RunSeconds(1.5f);
 		Assert.True(hamster.rigidbody.velocity.magnitude > 5f);
@@ -87,9 +87,9 @@ public class J18_ItemsTests : HazardHoleTest
 	[Fact]
 	public void J18_RocketCarriesTheHamsterUntilItRunsOut()
 	{
-		LoadHole(gm => gm.m_numberOfRockets = 1);
+		SeaHole(gm => gm.m_numberOfRockets = 1);
 		Aim(20);
-		GameObject hamster = Fire();
+		GameObject hamster = Fire(frames: 1);
 		Host.RunSeconds(0.3f);
 		Assert.True(Hud.m_rocketBtn.InputEnabled);
 		Hud.EnableRocket(Hud.m_rocketBtn);

@@ -3,15 +3,14 @@
 using UnityEngine;
 using Xunit;
 
-public class J19_PipesTests : HazardHoleTest
+public class J19_PipesTests : GolfHoleTest
 {
 	static EventZone Zone(string name, Vector3 position, int priority)
 	{
-		Collider trigger = Box(name, position, new Vector3(10, 10, 1), "Air", 0);
-		trigger.isTrigger = true;
+		Collider trigger = Box(name, position, new Vector3(10, 10, 1), 0, true, "Air");
 		EventZone zone = trigger.gameObject.AddComponent<EventZone>();
 		zone.m_priority = priority;
-		zone.m_cameraPos = Node(name + "Cam", trigger.transform).gameObject;
+		zone.m_cameraPos = Child(name + "Cam", trigger.transform);
 		zone.m_cameraPos.transform.position = position + new Vector3(10, 5, 0);
 		return zone;
 	}
@@ -20,18 +19,17 @@ public class J19_PipesTests : HazardHoleTest
 	public void J19_ShortcutPipeWarpsTheHamsterToItsExitFilmedByTheEventCamera()
 	{
 		GameObject exit = null;
-		LoadHole(null, () =>
+		SeaHole(null, () =>
 		{
 			exit = new GameObject("ShortcutPipe");
 			exit.transform.position = new Vector3(40, 0, 80);
 			exit.AddComponent<AudioClipPlayer>();
 			EventZone zone = exit.AddComponent<EventZone>();
-			zone.m_cameraPos = Node("ExitCam", exit.transform).gameObject;
+			zone.m_cameraPos = Child("ExitCam", exit.transform);
 			zone.m_cameraPos.transform.localPosition = new Vector3(10, 5, 0);
-			Anim(Node("Pipe", exit.transform).gameObject, Clip("Up", 1f), Clip("Down", 0.5f));
-			Node("ShortcutPos", exit.transform).localPosition = new Vector3(0, 3, 0);
-			Collider entrance = Box("ShortcutEntrance", new Vector3(0, 2, 12), new Vector3(4, 4, 1), "Metal", 0);
-			entrance.isTrigger = true;
+			Anim(Child("Pipe", exit.transform), Clip("Up", 1f), Clip("Down", 0.5f));
+			Child("ShortcutPos", exit.transform).transform.localPosition = new Vector3(0, 3, 0);
+			Collider entrance = Box("ShortcutEntrance", new Vector3(0, 2, 12), new Vector3(4, 4, 1), 0, true, "Metal");
 			entrance.gameObject.AddComponent<PipeShortcut>().m_shortcut = exit;
 		});
 		GameObject hamster = Fire();
@@ -62,7 +60,7 @@ public class J19_PipesTests : HazardHoleTest
 	[InlineData(1, 1, "ZoneB")]
 	public void J19_EventZoneOfLowerPriorityIsIgnored(int first, int second, string filmed)
 	{
-		LoadHole(null, () => { Zone("ZoneA", new Vector3(0, 2, 10), first); Zone("ZoneB", new Vector3(0, 2, 20), second); });
+		SeaHole(null, () => { Zone("ZoneA", new Vector3(0, 2, 10), first); Zone("ZoneB", new Vector3(0, 2, 20), second); });
 		GameObject hamster = Fire();
 		Host.RunSeconds(1f);
 		Assert.Equal(EventCamera.GetInstance().camera, Manager.GetCurrentCamera());

@@ -4,7 +4,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J20_DeathsTests : HazardHoleTest
+public class J20_DeathsTests : GolfHoleTest
 {
 	// The shark the hamster's tracker spawns when it falls in the sea with violence on.
 	void Shark()
@@ -31,7 +31,7 @@ public class J20_DeathsTests : HazardHoleTest
 		PlayerPrefsX.SetBool("WaterWholeSelected", true);
 		PlayerPrefsX.SetBool("ViolenceEnabled", true);
 		m_fairwayEnd = 15f;
-		LoadHole(null, Shark);
+		SeaHole(null, Shark);
 		GameObject hamster = Fire();
 		Host.RunSeconds(2f);
 		Assert.NotNull(GameObject.Find("Shark(Clone)"));
@@ -61,10 +61,10 @@ public class J20_DeathsTests : HazardHoleTest
 	{
 		GameObject root = new GameObject("SawBladeRoot");
 		root.AddComponent<AudioClipPlayer>();
-		Collider blade = Box("SawBlade", new Vector3(0, 1, 12), new Vector3(6, 6, 1), "Metal", 0);
+		Collider blade = Box("SawBlade", new Vector3(0, 1, 12), new Vector3(6, 6, 1), 0, false, "Metal");
 		blade.transform.parent = root.transform;
 		blade.tag = "SawBlade";
-		Node("SafePos", blade.transform).position = new Vector3(0, 1, 5);
+		Child("SafePos", blade.transform).transform.position = new Vector3(0, 1, 5);
 		SawBladeMaterialSwapper swapper = blade.gameObject.AddComponent<SawBladeMaterialSwapper>();
 		swapper.m_bloodEffectPrefab = Effect("SawBloodEffect");
 		swapper.m_bloodTransform = blade.gameObject;
@@ -87,7 +87,7 @@ public class J20_DeathsTests : HazardHoleTest
 		PlayerPrefsX.SetBool("GorePurchased", gorePurchased);
 		PlayerPrefs.SetInt("TimesShownNormalGhost", ghostsShown);
 		SawBladeMaterialSwapper saw = null;
-		LoadHole(null, () => saw = SawBlade());
+		SeaHole(null, () => saw = SawBlade());
 		Fire();
 		for (int i = 0; i < 50 && HamsterTracker.GetInstance() != null; i++) Host.RunFrames(1);
 		Assert.True(HamsterTracker.GetInstance() == null);
@@ -111,7 +111,7 @@ public class J20_DeathsTests : HazardHoleTest
 	public void J20_LosingTheLastLifeEndsTheGame(bool wholeCourse, string controller, bool failed)
 	{
 		PlayerPrefsX.SetBool("WaterWholeSelected", wholeCourse);
-		LoadHole(gm => gm.m_numberOfLives = 1, () => SawBlade());
+		SeaHole(gm => gm.m_numberOfLives = 1, () => SawBlade());
 		Fire();
 		Host.RunSeconds(4f);
 		Assert.Equal(failed, HamsterLife.GetInstance().GameFailed());

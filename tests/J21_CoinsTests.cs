@@ -4,7 +4,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J21_CoinsTests : HazardHoleTest
+public class J21_CoinsTests : GolfHoleTest
 {
 	static GameObject Coin<T>(string name) where T : Component
 	{
@@ -19,10 +19,10 @@ public class J21_CoinsTests : HazardHoleTest
 	[Fact]
 	public void J21_SmashedCrateCoinsFlyToTheHUDAndAreBankedWhenTheShotEnds()
 	{
-		LoadHole(null, () =>
+		SeaHole(null, () =>
 		{
 			GameObject crate = new GameObject("Crate");
-			Collider box = Box("CrateBox", new Vector3(0, 2, 12), new Vector3(3, 3, 1), "Wood", 0);
+			Collider box = Box("CrateBox", new Vector3(0, 2, 12), new Vector3(3, 3, 1), 0, false, "Wood");
 			box.transform.parent = crate.transform;
 			BreakableObject breakable = box.gameObject.AddComponent<BreakableObject>();
 			breakable.m_breakableWall = Effect("CrateChunks");
@@ -59,7 +59,7 @@ public class J21_CoinsTests : HazardHoleTest
 	{
 		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
 		PlayerPrefs.SetInt("CoinCount", 10);
-		LoadHole();
+		SeaHole();
 		Camera cam = Manager.GetCurrentCamera();
 		Object.Instantiate(Coin<CoinJump>("JumpCoin"), cam.transform.position + cam.transform.forward * 10, Quaternion.identity);
 		Host.RunSeconds(4f);

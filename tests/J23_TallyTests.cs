@@ -2,7 +2,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J23_TallyTests : HostTest
+public class J23_TallyTests : GolfHoleTest
 {
 	static int Shown(GUIViewText text) { return int.Parse(text.DisplayText); }
 
@@ -14,7 +14,7 @@ public class J23_TallyTests : HostTest
 	{
 		PlayerPrefs.SetInt("Water3HoleBest", 100);
 		PlayerPrefs.SetInt("CoinCount", 10);
-		J22_EndOfHoleTests.PlayHole("Water3", 3, 2);
+		PlayHole("Water3", 3, 2);
 		Host.RunSeconds(16f);
 		TallyScreenController tally = TallyScreenController.GetInstance();
 		Assert.Equal("TallyScreenController", GUIViewCore.Instance.ActiveController.name);
@@ -45,7 +45,7 @@ public class J23_TallyTests : HostTest
 	{
 		PlayerPrefs.SetInt("Water3HoleBest", earlierBest);
 		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
-		J22_EndOfHoleTests.PlayHole("Water3", 3, 2);
+		PlayHole("Water3", 3, 2);
 		Host.RunSeconds(8f);
 		Host.Tap(new Vector2(500, 300));
 		Host.RunSeconds(1f);
@@ -58,8 +58,8 @@ public class J23_TallyTests : HostTest
 		NoScriptErrors();
 	}
 
-	// The last hole of a whole course: Next opens the score card with every hole's line and the course total, which
-	// beats the course best.
+	// The last hole of a whole course: Next opens the score card (added to the hole) with every hole's line and the course
+	// total, which beats the course best.
 	[Fact]
 	public void J23_LastHoleOfCourseShowsScoreCardWithCourseTotal()
 	{
@@ -68,7 +68,7 @@ public class J23_TallyTests : HostTest
 		PlayerPrefs.SetInt("WaterCourseTotal", 2000);
 		PlayerPrefs.SetInt("WaterCourseBest", 2100);
 		PlayerPrefs.SetString("Water1Par", "4");
-		J22_EndOfHoleTests.PlayHole("Water9", 3, 2);
+		PlayHole("Water9", 3, 2, gm => Screen<ScoreCardController>("ScoreCard"));
 		Host.RunSeconds(16f);
 		TallyScreenController.GetInstance().Next(null);
 		Host.RunFrames(2);
@@ -97,7 +97,7 @@ public class J23_TallyTests : HostTest
 		PlayerPrefs.SetString("CurrentCourse", "Water");
 		PlayerPrefsX.SetBool("WaterWholeSelected", true);
 		PlayerPrefs.SetString("Water2Par", "5");
-		GameManager gm = J22_EndOfHoleTests.LoadHole("Water3", 3, 1);
+		GameManager gm = LoadHole("Water3", 3, g => g.m_numberOfLives = 1);
 		AudioManager.GetInstance().audio.Play();
 		gm.ShotFailure();
 		Host.RunFrames(2);

@@ -2,7 +2,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J24_PauseMenuTests : HostTest
+public class J24_PauseMenuTests : GolfHoleTest
 {
 	static PauseMenuController Pause()
 	{
@@ -15,7 +15,7 @@ public class J24_PauseMenuTests : HostTest
 	[Fact]
 	public void J24_PauseStopsTheGameAndResumeGoesBackToIt()
 	{
-		GameManager gm = J22_EndOfHoleTests.LoadHole("Water3", 3);
+		GameManager gm = LoadHole("Water3", 3);
 		Assert.True(gm.GetCannon().IsIdle());
 		PauseMenuController pause = Pause();
 		Assert.Equal(0f, Time.timeScale);
@@ -44,7 +44,7 @@ public class J24_PauseMenuTests : HostTest
 	{
 		bool shop = screen == "ShopController";
 		Host.RegisterScene("SelectCourseScreen", J09_CourseSelectTests.BuildSelectCourse);
-		J22_EndOfHoleTests.LoadHole("Water3", 3);
+		LoadHole("Water3", 3);
 		PauseMenuController pause = Pause();
 		if (shop)
 		{

@@ -2,30 +2,11 @@
 // stops in its trigger); each holds the cannon until its OK, then goes to the HUD and saves its Shown* pref so that it is
 // shown once. The playable title teaches aiming and firing (InitialTutorial, AimingTutorial).
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class J25_TutorialsTests : HazardHoleTest
+public class J25_TutorialsTests : GolfHoleTest
 {
-	// A tutorial controller with its OK button, textures and screens, as the hole's GUI holds it.
-	T Tutorial<T>(string name, int screens = 1) where T : GUIViewButtonEventList
-	{
-		T tutorial = Controller<T>(m_core, name);
-		foreach (FieldInfo f in typeof(T).GetFields())
-		{
-			if (f.FieldType == typeof(GUIViewButton)) f.SetValue(tutorial, Make<GUIViewButton>(f.Name, tutorial.transform));
-			else if (f.FieldType == typeof(GUIViewTexture)) f.SetValue(tutorial, Make<GUIViewTexture>(f.Name, tutorial.transform));
-			else if (f.FieldType == typeof(GUIViewTexture[]))
-			{
-				GUIViewTexture[] all = new GUIViewTexture[screens];
-				for (int i = 0; i < screens; i++) all[i] = Make<GUIViewTexture>("Screen" + i, tutorial.transform);
-				f.SetValue(tutorial, all);
-			}
-		}
-		return tutorial;
-	}
-
 	// A tap on the tutorial's OK button once it shows (after 2 s): the button calls its controller's AdvanceButton.
 	static void PressOK(GUIViewButtonEventList tutorial)
 	{
@@ -41,7 +22,7 @@ public class J25_TutorialsTests : HazardHoleTest
 	public void J25_KrabTutorialHoldsTheCannonUntilOKThenIsShownOnce()
 	{
 		KrabKillTutorial krab = null;
-		LoadHole(gm => gm.m_displayKrabKillTutorial = true, () => krab = Tutorial<KrabKillTutorial>("KrabKillTutorialController"));
+		SeaHole(gm => gm.m_displayKrabKillTutorial = true, () => krab = Screen<KrabKillTutorial>("KrabKillTutorialController"));
 		Assert.Equal("KrabKillTutorialController", ActiveController);
 		Assert.True(Manager.IsInTutorial());
 		Assert.False(krab.m_okBtn.Toggle);
@@ -72,10 +53,10 @@ public class J25_TutorialsTests : HazardHoleTest
 	{
 		foreach (string p in shown.Split(' ')) if (p != "") PlayerPrefsX.SetBool(p, true);
 		GUIViewButtonEventList[] tutorials = null;
-		LoadHole(gm => gm.m_displayAvoidObstaclesTutorial = gm.m_displayAimingHintTutorial = gm.m_displayKatKillTutorial = gm.m_displayShortcutTutorial = true,
-			() => tutorials = new GUIViewButtonEventList[] { Tutorial<AvoidObstaclesTutorial>("AvoidObstaclesTutorialController"),
-				Tutorial<AimHintTutorialController>("CannonHintTutorialController"), Tutorial<KatKillTutorial>("KatKillTutorialController"),
-				Tutorial<ShortcutTutorial>("ShortcutTutorialController") });
+		SeaHole(gm => gm.m_displayAvoidObstaclesTutorial = gm.m_displayAimingHintTutorial = gm.m_displayKatKillTutorial = gm.m_displayShortcutTutorial = true,
+			() => tutorials = new GUIViewButtonEventList[] { Screen<AvoidObstaclesTutorial>("AvoidObstaclesTutorialController"),
+				Screen<AimHintTutorialController>("CannonHintTutorialController"), Screen<KatKillTutorial>("KatKillTutorialController"),
+				Screen<ShortcutTutorial>("ShortcutTutorialController") });
 		Assert.Equal(controller, ActiveController);
 		if (pref == null) return;
 		Assert.False(PlayerPrefsX.GetBool(pref));
@@ -92,11 +73,10 @@ public class J25_TutorialsTests : HazardHoleTest
 	[InlineData(false, "HUD")]
 	public void J25_HurtleTutorialShowsWhenTheShotStopsInItsTrigger(bool inTrigger, string controller)
 	{
-		LoadHole(gm => gm.m_displayHurtleKillTutorial = true, () =>
+		SeaHole(gm => gm.m_displayHurtleKillTutorial = true, () =>
 		{
-			Tutorial<HurtleKillTutorial>("HurtleKillTutorialController");
-			Collider zone = Box("HurtleZone", new Vector3(0, 2, inTrigger ? 70 : -70), new Vector3(50, 6, 80), "Air", 0);
-			zone.isTrigger = true;
+			Screen<HurtleKillTutorial>("HurtleKillTutorialController");
+			Collider zone = Box("HurtleZone", new Vector3(0, 2, inTrigger ? 70 : -70), new Vector3(50, 6, 80), 0, true, "Air");
 			zone.gameObject.AddComponent<HurtleKillTutorialTrigger>();
 		});
 		Fire();
@@ -114,10 +94,10 @@ public class J25_TutorialsTests : HazardHoleTest
 	{
 		InitialTutorial initial = null;
 		AimingTutorial aiming = null;
-		LoadHole(gm => gm.m_isTitleScreen = true, () =>
+		SeaHole(gm => gm.m_isTitleScreen = true, () =>
 		{
-			initial = Tutorial<InitialTutorial>("InitialTutorialController", 2);
-			aiming = Tutorial<AimingTutorial>("AimingTutorialController", 4);
+			initial = Screen<InitialTutorial>("InitialTutorialController", 2);
+			aiming = Screen<AimingTutorial>("AimingTutorialController", 4);
 		});
 		Assert.Equal("InitialTutorialController", ActiveController);
 		PressOK(initial);
@@ -128,8 +108,7 @@ public class J25_TutorialsTests : HazardHoleTest
 		Assert.Equal("AimingTutorialController", ActiveController);
 		Assert.Null(Fire());
 
-		Vector3 barrel = AimCamera.GetInstance().camera.WorldToScreenPoint(Manager.GetCannon().transform.Find("Barrel").position + new Vector3(3, 1, 0));
-		Host.Tap(barrel);
+		Host.Tap(OnScreen(Cannon.transform.Find("Barrel").position));
 		Host.RunFrames(1);
 		Assert.True(aiming.m_tutorialScreens[2].Toggle);
 		PressOK(aiming);

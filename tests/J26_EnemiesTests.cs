@@ -4,7 +4,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J26_EnemiesTests : HazardHoleTest
+public class J26_EnemiesTests : GolfHoleTest
 {
 	static GameObject RewardCoin()
 	{
@@ -18,7 +18,7 @@ public class J26_EnemiesTests : HazardHoleTest
 	public void J26_SeagullKnockedDownPaysItsCoinsAndIsFilmedFalling()
 	{
 		Seagull gull = null;
-		LoadHole(null, () =>
+		SeaHole(null, () =>
 		{
 			GameObject flight = new GameObject("SeagullFlight");
 			flight.AddComponent<SeagullFlightMessageForwarder>();
@@ -29,7 +29,7 @@ public class J26_EnemiesTests : HazardHoleTest
 			gull.collider.material = new PhysicMaterial("Feathers");
 			gull.gameObject.AddComponent<Rigidbody>().useGravity = false;
 			gull.gameObject.AddComponent<GroundSampler>();
-			gull.m_seagullAnim = Anim(Node("Model", gull.transform).gameObject, Clip("Hit", 0.5f), Clip("Fall", 1f), Clip("Glide", 1f), Clip("Flap", 1f));
+			gull.m_seagullAnim = Anim(Child("Model", gull.transform), Clip("Hit", 0.5f), Clip("Fall", 1f), Clip("Glide", 1f), Clip("Flap", 1f));
 			gull.m_hitEffectPrefab = Effect("FeatherBurst");
 			gull.m_waterSplashPrefab = Effect("Splash");
 			gull.m_reward = Make<EnemyDeathReward>("GullReward", gull.transform);
@@ -59,10 +59,9 @@ public class J26_EnemiesTests : HazardHoleTest
 	public void J26_WindBlowsTheHamsterOnlyWhileTheFanRuns(float onDuration, bool blown)
 	{
 		WindForce fan = null;
-		LoadHole(null, () =>
+		SeaHole(null, () =>
 		{
-			Collider zone = Box("WindZone", new Vector3(0, 2, 30), new Vector3(10, 10, 40), "Air", 0);
-			zone.isTrigger = true;
+			Collider zone = Box("WindZone", new Vector3(0, 2, 30), new Vector3(10, 10, 40), 0, true, "Air");
 			zone.transform.rotation = Quaternion.LookRotation(Vector3.right);
 			fan = zone.gameObject.AddComponent<WindForce>();
 			fan.m_force = 300f;
@@ -75,8 +74,6 @@ public class J26_EnemiesTests : HazardHoleTest
 		Assert.Equal(blown, hamster.transform.position.x > 1f);
 		Assert.Equal(blown, fan.m_particleSystem.particleSystem.isPlaying);
 	}
-
-	static GameObject Go(string name, Transform parent) { return Node(name, parent).gameObject; }
 
 	static AnimateUV Tread(string name, GameObject parent)
 	{
@@ -94,7 +91,7 @@ public class J26_EnemiesTests : HazardHoleTest
 		hurtle.m_minTravelTime = hurtle.m_maxTravelTime = 0.1f;
 		hurtle.m_slowSmoothTime = 0.2f;
 		hurtle.m_moveRate = 0;
-		hurtle.m_turtle = Go("Turtle", hurtle.transform);
+		hurtle.m_turtle = Child("Turtle", hurtle.transform);
 		hurtle.m_turtle.transform.position = new Vector3(0, 1, 20);
 		hurtle.m_turtle.AddComponent<GroundClamp>();
 		Anim(hurtle.m_turtle, "Idle", "Arming", "Unarm", "SpinAttack", "GetHit");
@@ -105,18 +102,18 @@ public class J26_EnemiesTests : HazardHoleTest
 		hurtle.m_leftTread = Tread("LeftTread", hurtle.m_turtle);
 		hurtle.m_rightTread = Tread("RightTread", hurtle.m_turtle);
 		hurtle.m_centerKickupTransform = hurtle.m_leftTreadKickupTransformRear = hurtle.m_rightTreadKickupTransformRear =
-			hurtle.m_leftTreadKickupTransformFront = hurtle.m_rightTreadKickupTransformFront = Go("Kickup", hurtle.m_turtle.transform);
+			hurtle.m_leftTreadKickupTransformFront = hurtle.m_rightTreadKickupTransformFront = Child("Kickup", hurtle.m_turtle.transform);
 		hurtle.m_centerKickupEffectPrefab = hurtle.m_treadKickupEffectPrefab = hurtle.m_shredParticleSystem = Effect("Dust");
 		hurtle.m_centerKickupEffectPrefab.AddComponent<ParticleSystem>();
 		hurtle.m_bloodMesh = Part<MeshRenderer>("Blood", hurtle.m_turtle).gameObject;
 		hurtle.m_bloodMesh.renderer.material = new Material((Shader)null);
 		hurtle.m_windMeshes = new GameObject[0];
-		hurtle.m_explosionTransform = Node("ExplosionPos", hurtle.m_turtle.transform);
+		hurtle.m_explosionTransform = Child("ExplosionPos", hurtle.m_turtle.transform).transform;
 		hurtle.m_explosionLookAtTransform = hurtle.m_explosionTransform.gameObject;
 		hurtle.m_explosionPrefab = Host.Prefab("TurtleExplosion");
 		hurtle.m_explosionPrefab.AddComponent<BreakableEmitter>().m_breakablePieces = new GameObject[0];
 		hurtle.m_explosionPrefab.GetComponent<BreakableEmitter>().m_breakableSpawnDelay = 0.5f;
-		hurtle.m_headCollision = Go("Head", hurtle.m_turtle.transform);
+		hurtle.m_headCollision = Child("Head", hurtle.m_turtle.transform);
 		hurtle.m_headCollision.transform.localPosition = new Vector3(0, 1, 0);
 		hurtle.m_headCollision.AddComponent<Collider>().isTrigger = true;
 		hurtle.m_headCollision.collider.size = new Vector3(3, 3, 3);
@@ -131,7 +128,7 @@ public class J26_EnemiesTests : HazardHoleTest
 	public void J26_HurtleHitOnItsHeadOutOfItsShellExplodesAndPays()
 	{
 		ReflectingAreaEnemy hurtle = null;
-		LoadHole(null, () => hurtle = Hurtle());
+		SeaHole(null, () => hurtle = Hurtle());
 		Assert.True(hurtle.m_headCollision.activeSelf);
 		Fire();
 		Host.RunSeconds(0.7f);

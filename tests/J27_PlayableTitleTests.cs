@@ -3,7 +3,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J27_PlayableTitleTests : HostTest
+public class J27_PlayableTitleTests : GolfHoleTest
 {
 	static GameObject Prefab<T>(string name, params string[] sounds) where T : Component
 	{
@@ -14,18 +14,15 @@ public class J27_PlayableTitleTests : HostTest
 		return go;
 	}
 
-	// The title scene: a golf hole whose GameManager plays the title, with the countdown, the O target, the HUD coin
-	// the coins fly to, the flag and its spawn points, and the event zones opened after the first shot.
-	static void BuildTitle()
+	// The title scene: a golf hole whose GameManager plays the title, with the countdown, the O target, the flag and its
+	// spawn points, and the event zones opened after the first shot.
+	static void BuildTitle(GameManager gm)
 	{
-		J22_EndOfHoleTests.BuildHole();
-		GameManager gm = (GameManager)Object.FindObjectOfType(typeof(GameManager));
 		gm.m_isTitleScreen = true;
 		gm.m_practiceTexurePrefab = Host.Prefab("Practice");
 		gm.m_practiceTexurePrefab.AddComponent<GUIViewTexture>();
 		Transform hud = GameObject.Find("HUD").transform;
 		hud.GetComponent<HUD>().m_coinsText.DisplayText = "0";
-		Make<GUIViewTexture>("HUD_Coin", hud).gameObject.AddComponent<CollectReaction>().m_hudAnims = new GameObject[0];
 		new GameObject("EventZoneBoom");
 		new GameObject("EventZoneGolf");
 
@@ -61,7 +58,7 @@ public class J27_PlayableTitleTests : HostTest
 	public void J27_TitleShotIntoTheOPaysACoinThenTimeUpGoesToCourseSelect()
 	{
 		PlayerPrefsX.SetBool("ShownInitialTutorial", true);
-		GameManager gm = J22_EndOfHoleTests.LoadHole("playableTitle", 3, 3, BuildTitle);
+		GameManager gm = LoadHole("playableTitle", 3, BuildTitle);
 		Assert.True(gm.GetCannon().IsIdle());
 		GameObject[] zones = (GameObject[])Get(Timer.GetInstance(), "m_activateAfterFirstShot");
 		Assert.Equal("EventZoneBoom", zones[0].name);

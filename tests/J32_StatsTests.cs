@@ -2,7 +2,7 @@
 using UnityEngine;
 using Xunit;
 
-public class J32_StatsTests : HostTest
+public class J32_StatsTests : GolfHoleTest
 {
 	// Quitting a hole through the pause menu saves the coins picked up (doubled with CoinDoubler) and the coin
 	// achievements' progress (the coins picked up), which the next scene's AchievementManager reads back.
@@ -13,7 +13,7 @@ public class J32_StatsTests : HostTest
 	{
 		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
 		PlayerPrefs.SetInt("CoinCount", 100);
-		GameManager gm = J22_EndOfHoleTests.LoadHole("Water3", 3);
+		GameManager gm = LoadHole("Water3", 3);
 		for (int i = 0; i < 3; i++) gm.IncrementCoinCount();
 		HUD.GetInstance().ShowScoreCard(null);
 		Host.RunFrames(1);

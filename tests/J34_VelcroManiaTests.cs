@@ -144,6 +144,31 @@ public abstract class MinigameTest : HostTest
 		return face;
 	}
 
+	// A crab rig: the crab T between the rig's two end points (at ±end), with a trigger across the way it drives, its tread.
+	protected static T Crab<T>(string rigName, Vector3 size, float end) where T : Component
+	{
+		GameObject rig = Host.Prefab(rigName), go = Child("Crab", rig.transform), tread = Child("Tread", go.transform);
+		GameObject start = Child("StartPos", rig.transform), finish = Child("EndPos", rig.transform), dust = Host.Prefab("TreadDust");
+		start.transform.localPosition = new Vector3(-end, 0, 0);
+		finish.transform.localPosition = new Vector3(end, 0, 0);
+		go.AddComponent<AudioClipPlayer>();
+		go.AddComponent<GroundClamp>();
+		Collider body = go.AddComponent<Collider>();
+		body.size = size;
+		body.isTrigger = true;
+		tread.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+		tread.AddComponent<AnimateUV>();
+		dust.AddComponent<ParticleSystem>();
+		T crab = go.AddComponent<T>();
+		Set(crab, "m_startPosition", start.transform);
+		Set(crab, "m_endPosition", finish.transform);
+		Set(crab, "m_treadObject", tread);
+		Set(crab, "m_treadLeftTransform", tread.transform);
+		Set(crab, "m_treadRightTransform", tread.transform);
+		Set(crab, "m_treadKickupPrefab", dust);
+		return Set(crab, "m_knockEffectPrefab", Host.Prefab("Knock"));
+	}
+
 	// The end-game tally's texts and buttons under its controller (VMEndGameController and TMTallyScreen name them alike).
 	protected static void Tally(Component tally, Transform view, params string[] buttonFields)
 	{

@@ -7,13 +7,6 @@ public class J36_EndlessPepperTests : MinigameTest
 {
 	PepperTally m_tally;
 
-	static Camera CameraPrefab<T>(string name) where T : Component
-	{
-		GameObject go = Host.Prefab(name);
-		go.AddComponent<T>();
-		return go.AddComponent<Camera>();
-	}
-
 	// A straight piece from its start connection along +z: ground on layer 8 and the safe zone over it.
 	static EPPathPiece Piece(GameObject root, float length, bool start, params EPPathPiece.ObstacleLayout[] layouts)
 	{
@@ -55,31 +48,6 @@ public class J36_EndlessPepperTests : MinigameTest
 		return rock;
 	}
 
-	// A crab that drives across the path between its rig's two end points.
-	static GameObject Crab()
-	{
-		GameObject rig = Host.Prefab("CrabRig");
-		GameObject go = Child("Crab", rig.transform);
-		go.AddComponent<AudioClipPlayer>();
-		go.AddComponent<GroundClamp>();
-		Collider body = go.AddComponent<Collider>();
-		body.size = new Vector3(8, 2, 1);
-		body.isTrigger = true;
-		EPCrab crab = go.AddComponent<EPCrab>();
-		crab.m_startPosition = Child("StartPos", rig.transform).transform;
-		crab.m_startPosition.localPosition = new Vector3(-3, 0, 0);
-		crab.m_endPosition = Child("EndPos", rig.transform).transform;
-		crab.m_endPosition.localPosition = new Vector3(3, 0, 0);
-		crab.m_treadObject = Child("Tread", go.transform);
-		crab.m_treadObject.AddComponent<MeshRenderer>().material = new Material((Shader)null);
-		crab.m_treadObject.AddComponent<AnimateUV>();
-		crab.m_treadLeftTransform = crab.m_treadRightTransform = crab.m_treadObject.transform;
-		crab.m_treadKickupPrefab = Host.Prefab("TreadDust");
-		crab.m_treadKickupPrefab.AddComponent<ParticleSystem>();
-		crab.m_knockEffectPrefab = Host.Prefab("Knock");
-		return rig;
-	}
-
 	// The endless pepper scene; its fly-through clip ends with the event that turns the camera behind the hamster.
 	void Build(GameObject hazard, bool onNextPiece = false)
 	{
@@ -111,17 +79,7 @@ public class J36_EndlessPepperTests : MinigameTest
 			GameManager game = Make<GameManager>("GameManager");
 			game.m_isEndlessPepper = true;
 			game.gameObject.AddComponent<BaseScreenTransition>().m_material = new Material((Shader)null);
-			game.m_aimCameraPrefab = CameraPrefab<AimCamera>("AimCamera");
-			game.m_followCameraPrefab = CameraPrefab<FollowCamera>("FollowCamera");
-			game.m_pipeCameraPrefab = CameraPrefab<PipeCamera>("PipeCamera");
-			game.m_rotationCameraPrefab = CameraPrefab<RotationCamera>("RotationCamera");
-			game.m_freeLookCameraPrefab = CameraPrefab<FreeLookCamera>("FreeLookCamera");
-			game.m_eventCameraPrefab = CameraPrefab<EventCamera>("EventCamera");
-			game.m_dramaCatPrefab = CameraPrefab<DramaCatCamera>("DramaCatCamera");
-			game.m_GUICamera = CameraPrefab<GUICamera>("GUICamera");
-			game.m_flyThroughCameraPrefab = CameraPrefab<FlythroughCamera>("FlythroughCamera");
-			game.m_flyThroughCameraPrefab.gameObject.AddComponent<Animation>();
-			game.m_flyThroughAnimClip = new AnimationClip("Flythrough", 1f);
+			GolfHoleTest.Cameras(game, 1f);
 			game.m_flyThroughAnimClip.AddEvent(new AnimationEvent { time = 1f, functionName = "RotateToBehindCannon" });
 
 			GameObject start = new GameObject("StartPiece");
@@ -131,7 +89,7 @@ public class J36_EndlessPepperTests : MinigameTest
 			ep.m_startPiece = Piece(start, 300, true, hazard != null && !onNextPiece ? new[] { Layout(start.transform, hazard, 220) } : none);
 			ep.m_pathPieces = new[] { Piece(next, 300, false, onNextPiece ? new[] { Layout(next.transform, hazard, 50) } : none).gameObject };
 			ep.m_topObstacles = new GameObject[0];
-			ep.m_followCameraPrefab = CameraPrefab<EPFollowCamera>("EPFollowCamera");
+			ep.m_followCameraPrefab = GolfHoleTest.CameraPrefab<EPFollowCamera>("EPFollowCamera");
 			ep.m_straightConnections = ep.m_splitConnections = ep.m_turnConnections = ep.m_hillConnections = new EPManager.ValidConnections { m_straight = true };
 
 			GameObject go = new GameObject("Hamster");
@@ -207,7 +165,7 @@ public class J36_EndlessPepperTests : MinigameTest
 	[InlineData("SteerOff")]
 	public void J36_DeathEndsTheRunIntoTheTally(string hazard)
 	{
-		Build(hazard == "Crab" ? Crab() : null);
+		Build(hazard == "Crab" ? Crab<EPCrab>("CrabRig", new Vector3(8, 2, 1), 3).transform.parent.gameObject : null);
 		Assert.False(EPManager.GetInstance().IsGameOver());
 		if (hazard == "SteerOff") Steer("Left", 1f);
 		for (int i = 0; i < 70 && !EPManager.GetInstance().IsGameOver(); i++) Host.RunSeconds(0.1f);

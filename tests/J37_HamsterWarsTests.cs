@@ -8,35 +8,17 @@ public class J37_HamsterWarsTests : MinigameTest
 {
 	HWManager m_hw;
 
-	// A crab rig: the crab between its two end points, with a trigger wide across the way it drives.
+	// A crab rig whose crab blows up with its reward when burnt through.
 	static GameObject CrabRig(string name)
 	{
-		GameObject rig = Host.Prefab(name);
-		GameObject go = Child("Crab", rig.transform);
-		go.AddComponent<AudioClipPlayer>();
-		go.AddComponent<GroundClamp>();
-		Collider body = go.AddComponent<Collider>();
-		body.size = new Vector3(1000, 2, 2);
-		body.isTrigger = true;
-		HWCrab crab = go.AddComponent<HWCrab>();
-		crab.m_startPosition = Child("StartPos", rig.transform).transform;
-		crab.m_startPosition.localPosition = new Vector3(-200, 0, 0);
-		crab.m_endPosition = Child("EndPos", rig.transform).transform;
-		crab.m_endPosition.localPosition = new Vector3(200, 0, 0);
-		crab.m_treadObject = Child("Tread", go.transform);
-		crab.m_treadObject.AddComponent<MeshRenderer>().material = new Material((Shader)null);
-		crab.m_treadObject.AddComponent<AnimateUV>();
-		crab.m_treadLeftTransform = crab.m_treadRightTransform = crab.m_treadObject.transform;
-		crab.m_treadKickupPrefab = Host.Prefab("TreadDust");
-		crab.m_treadKickupPrefab.AddComponent<ParticleSystem>();
-		crab.m_knockEffectPrefab = Host.Prefab("Knock");
-		crab.m_explosionTransform = go;
+		HWCrab crab = Crab<HWCrab>(name, new Vector3(1000, 2, 2), 200);
+		crab.m_explosionTransform = crab.gameObject;
 		crab.m_deathParticleEffectPrefab = Host.Prefab("CrabBits");
 		BreakableEmitter bits = crab.m_deathParticleEffectPrefab.AddComponent<BreakableEmitter>();
 		bits.m_breakablePieces = new GameObject[0];
 		bits.m_breakableSpawnDelay = 0.2f;
-		crab.m_rewardObj = Make<EnemyDeathReward>("Reward", go.transform);
-		return rig;
+		crab.m_rewardObj = Make<EnemyDeathReward>("Reward", crab.transform);
+		return crab.transform.parent.gameObject;
 	}
 
 	// The island (ground on layer 8, "Fairway") from z -20 to 280, the sea below it, the manager at the start.
