@@ -4,31 +4,18 @@ using System.Collections.Generic;
 //Keeps the progress of each achievement, saved in PlayerPrefs as "Achievement" + id (a float)
 public class AchievementManager : MonoBehaviour
 {
-	//The achievement ids the game's scripts report progress for
-	static readonly string[] m_achievementIds = {
-		"Airtime", "Birdies", "CoinCountHigh", "CoinCountLow", "CoinCountMed", "CompleteWater", "CompleteWaterBirdie",
-		"CompleteWaterEagle", "CompleteWaterNoDeath", "CompleteWaterPar", "DeathAllGore", "DeathByKat", "DeathBySaw",
-		"DeathByShark", "DeathByShred", "DeathBySlice", "DeathBySplat", "DeathTotal", "HoleInOnes", "KillHurtle", "KillKrab",
-		"KillTotal", "KrabAttacks", "KrabToGreen", "ParachuteTime", "PepperCoin", "PepperKill", "PepperRun", "RollDistance",
-		"TitleHole", "TreeHit", "VelcroConsecutivePoints", "VelcroImpale", "VelcroPoints", "WarpsUsed" };
-
-	public Dictionary<string, float> m_achievementDictionary = LoadProgress();
+	//The goal of each achievement the game's scripts compare a score or a count with before they complete it
+	public Dictionary<string, float> m_achievementDictionary = new Dictionary<string, float>() {
+		{ "VelcroPoints", 900f },	//VMManager: "Tally score in case they get over 900"
+		{ "VelcroConsecutivePoints", 900f },	//the code gives no number: the same as VelcroPoints
+		{ "TitleHole", 3f },	//Timer adds 3
+		{ "PepperCoin", 9f } };	//Jalapeno adds 9
 
 	private static AchievementManager m_instance = null;
 
 	void Awake()
 	{
 		m_instance = this;
-	}
-
-	static Dictionary<string, float> LoadProgress()
-	{
-		Dictionary<string, float> progress = new Dictionary<string, float>();
-		foreach (string id in m_achievementIds)
-		{
-			progress[id] = PlayerPrefs.GetFloat("Achievement" + id, 0.0f);
-		}
-		return progress;
 	}
 
 	//Callers never check for null, so one is made when the scene has none
@@ -43,7 +30,6 @@ public class AchievementManager : MonoBehaviour
 
 	public void AddAchievementProgress(string id, float amount)
 	{
-		m_achievementDictionary[id] += amount;
-		PlayerPrefs.SetFloat("Achievement" + id, m_achievementDictionary[id]);
+		PlayerPrefs.SetFloat("Achievement" + id, PlayerPrefs.GetFloat("Achievement" + id, 0.0f) + amount);
 	}
 }

@@ -772,21 +772,21 @@ public class StatManager : MonoBehaviour
             }
         }
 
-        for (int i = 1; i < 9; i++)
+        for (int i = 1; i <= 9; i++)
         {
             int newInt = 0;
-            int.TryParse(allPars[i], out newInt);
+            int.TryParse(allPars[i - 1], out newInt);
             int parVal = int.Parse(GetHoleParExpected(buildCourseName + i));
 
             if (newInt > parVal)
             {
                 isPar = false;
             }
-            if (newInt - 1 > parVal)
+            if (newInt > parVal - 1)
             {
                 isBirdie = false;
             }
-            if (newInt > parVal)
+            if (newInt > parVal - 2)
             {
                 isEagle = false;
             }
@@ -800,17 +800,17 @@ public class StatManager : MonoBehaviour
             AchievementManager.GetInstance().AddAchievementProgress("CompleteWaterNoDeath", 9f);
         }
 
-        if (isPar == false)
+        if (isPar == true)
         {
             AchievementManager.GetInstance().AddAchievementProgress("CompleteWaterPar", 9f);
         }
 
-        if (isBirdie == false)
+        if (isBirdie == true)
         {
             AchievementManager.GetInstance().AddAchievementProgress("CompleteWaterBirdie", 9f);
         }
 
-        if (isEagle == false)
+        if (isEagle == true)
         {
             AchievementManager.GetInstance().AddAchievementProgress("CompleteWaterEagle", 9f);
         }

@@ -36,7 +36,7 @@ public class J18_ItemsTests : GolfHoleTest
 		Assert.True(hamster.rigidbody.useGravity);
 		Host.RunSeconds(2f);
 		Assert.True(chute == null);
-		Assert.True(AchievementManager.GetInstance().m_achievementDictionary["ParachuteTime"] > 4f);
+		Assert.True(PlayerPrefs.GetFloat("AchievementParachuteTime") > 4f);
 		NoScriptErrors();
 	}
 

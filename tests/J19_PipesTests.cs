@@ -35,7 +35,7 @@ public class J19_PipesTests : GolfHoleTest
 		GameObject hamster = Fire();
 		Host.RunSeconds(0.5f);
 		Assert.False(hamster.activeSelf);
-		Assert.Equal(1f, AchievementManager.GetInstance().m_achievementDictionary["WarpsUsed"]);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("AchievementWarpsUsed"));
 
 		Host.RunSeconds(1f);
 		Assert.Equal(new Vector3(40, 3, 80), hamster.transform.position);

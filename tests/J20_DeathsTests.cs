@@ -52,7 +52,7 @@ public class J20_DeathsTests : GolfHoleTest
 		Assert.Equal(AimCamera.GetInstance().camera, Manager.GetCurrentCamera());
 		Assert.True(Manager.GetCannon().IsIdle());
 		Assert.Null(GameObject.Find("BloodPool(Clone)"));
-		Assert.Equal(1f, AchievementManager.GetInstance().m_achievementDictionary["DeathByShark"]);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("AchievementDeathByShark"));
 		NoScriptErrors();
 	}
 

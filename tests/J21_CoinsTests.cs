@@ -47,7 +47,7 @@ public class J21_CoinsTests : GolfHoleTest
 
 		for (int i = 0; i < 30 && Manager.GetCurrentScore() == 1; i++) Host.RunSeconds(1f);
 		Assert.Equal(3, PlayerPrefs.GetInt("CoinCount"));
-		Assert.Equal(3f, AchievementManager.GetInstance().m_achievementDictionary["CoinCountLow"]);
+		Assert.Equal(3f, PlayerPrefs.GetFloat("AchievementCoinCountLow"));
 		NoScriptErrors();
 	}
 

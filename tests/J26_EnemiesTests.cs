@@ -132,7 +132,7 @@ public class J26_EnemiesTests : GolfHoleTest
 		Assert.True(hurtle.m_headCollision.activeSelf);
 		Fire();
 		Host.RunSeconds(0.7f);
-		Assert.Equal(1f, AchievementManager.GetInstance().m_achievementDictionary["KillHurtle"]);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("AchievementKillHurtle"));
 		Assert.Equal(DramaCatCamera.GetInstance().camera, Manager.GetCurrentCamera());
 		Assert.NotNull(GameObject.Find("TurtleExplosion(Clone)"));
 		Host.RunSeconds(0.5f);

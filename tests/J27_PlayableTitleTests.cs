@@ -54,8 +54,24 @@ public class J27_PlayableTitleTests : GolfHoleTest
 		flag.m_spawnPoints = new[] { new GameObject("Spawn1"), new GameObject("Spawn2") };
 	}
 
-	[Fact]
-	public void J27_TitleShotIntoTheOPaysACoinThenTimeUpGoesToCourseSelect()
+	// A hamster shot through the O.
+	static void Hit(GameManager gm)
+	{
+		GameObject hamster = new GameObject("HamsterBall");
+		hamster.tag = "Hamster";
+		hamster.AddComponent<SphereCollider>().radius = 0.25f;
+		hamster.AddComponent<Rigidbody>();
+		hamster.AddComponent<AttachObject>();
+		hamster.transform.position = new Vector3(0, 1f, 50);
+		gm.SetCurrentHamster(hamster);
+		Host.RunSeconds(0.5f);
+	}
+
+	// The title's achievement is paid at time up once three shots have gone through the O.
+	[Theory]
+	[InlineData(1, 0f)]
+	[InlineData(3, 3f)]
+	public void J27_TitleShotIntoTheOPaysACoinThenTimeUpGoesToCourseSelect(int hits, float achievement)
 	{
 		PlayerPrefsX.SetBool("ShownInitialTutorial", true);
 		GameManager gm = LoadHole("playableTitle", 3, BuildTitle);
@@ -66,32 +82,27 @@ public class J27_PlayableTitleTests : GolfHoleTest
 		GameObject flag = GameObject.Find("Flag");
 		Assert.Contains(flag.transform.parent.name, new[] { "Spawn1", "Spawn2" });
 
-		GameObject hamster = new GameObject("HamsterBall");
-		hamster.tag = "Hamster";
-		hamster.AddComponent<SphereCollider>().radius = 0.25f;
-		hamster.AddComponent<Rigidbody>();
-		hamster.AddComponent<AttachObject>();
-		hamster.transform.position = new Vector3(0, 1f, 50);
-		gm.SetCurrentHamster(hamster);
-		Host.RunSeconds(0.5f);
+		Hit(gm);
 		Assert.True(gm.GetCurrentHamster() == null);
 		Assert.Equal(1, PlayerPrefs.GetInt("TitleHoleSuccessCount"));
 		Assert.True(J09_CourseSelectTests.Played("O", "InHole_Once"));
 		Assert.NotNull(GameObject.Find("CoinReward(Clone)"));
 		Assert.True(zones[0].activeSelf && zones[1].activeSelf);
+		for (int i = 1; i < hits; i++) Hit(gm);
 
 		Host.RunSeconds(4f);
-		Assert.Equal(1, PlayerPrefs.GetInt("CoinCount"));
-		Assert.Equal("1", HUD.GetInstance().GetGUICoinsText().DisplayText);
+		Assert.Equal(hits, PlayerPrefs.GetInt("CoinCount"));
+		Assert.Equal("" + hits, HUD.GetInstance().GetGUICoinsText().DisplayText);
 		Assert.False(StatManager.GetInstance().HasShownPlayableTitleScreen());
 
-		Host.RunSeconds(7.5f);
+		Host.RunSeconds(8f - hits * 0.5f); // until just after time up
 		Assert.True(StatManager.GetInstance().HasShownPlayableTitleScreen());
 		Assert.True(J09_CourseSelectTests.Played("TimerView", "TimeUp_Once"));
 		Assert.NotNull(GameObject.Find("TimesUp(Clone)"));
 		Assert.Equal("0:00", Timer.GetInstance().m_lightText.DisplayText);
 		Host.RunSeconds(6f);
 		Assert.Equal(new[] { "playableTitle", "Loading", "SelectCourseScreen" }, Host.LoadedScenes);
+		Assert.Equal(achievement, PlayerPrefs.GetFloat("AchievementTitleHole"));
 		NoScriptErrors();
 	}
 }

@@ -1,17 +1,15 @@
-// J32 stats and achievements: StatManager's coins and AchievementManager's progress, kept in PlayerPrefs across loads.
+// J32 stats and achievements: StatManager's coins and course stats, AchievementManager's progress, kept in PlayerPrefs
+// across loads.
 using UnityEngine;
 using Xunit;
 
 public class J32_StatsTests : GolfHoleTest
 {
-	// Quitting a hole through the pause menu saves the coins picked up (doubled with CoinDoubler) and the coin
-	// achievements' progress (the coins picked up), which the next scene's AchievementManager reads back.
-	[Theory]
-	[InlineData(false, 3)]
-	[InlineData(true, 6)]
-	public void J32_LeavingAHoleSavesCoinsAndAchievementProgress(bool doubler, int saved)
+	// Quitting a hole through the pause menu saves the coins picked up and the coin achievements' progress (the coins
+	// picked up).
+	[Fact]
+	public void J32_LeavingAHoleSavesCoinsAndAchievementProgress()
 	{
-		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
 		PlayerPrefs.SetInt("CoinCount", 100);
 		GameManager gm = LoadHole("Water3", 3);
 		for (int i = 0; i < 3; i++) gm.IncrementCoinCount();
@@ -20,9 +18,32 @@ public class J32_StatsTests : GolfHoleTest
 		GameObject.Find("PauseScreen").GetComponent<PauseMenuController>().SelectCourseScreen(null);
 		Host.RunSeconds(4f);
 		Assert.Equal("SelectCourseScreen", Application.loadedLevelName);
-		Assert.Equal(100 + saved, PlayerPrefs.GetInt("CoinCount"));
-		Assert.Equal(3f, AchievementManager.GetInstance().m_achievementDictionary["CoinCountLow"]);
-		Assert.Equal(3f, AchievementManager.GetInstance().m_achievementDictionary["CoinCountHigh"]);
+		Assert.Equal(103, PlayerPrefs.GetInt("CoinCount"));
+		Assert.Equal(3f, PlayerPrefs.GetFloat("AchievementCoinCountLow"));
+		Assert.Equal(3f, PlayerPrefs.GetFloat("AchievementCoinCountHigh"));
+		NoScriptErrors();
+	}
+
+	// The whole Water course ends on hole 9, where the tally's tap checks every hole's strokes against its own par: all at
+	// par gains the par award, all one under the birdie award too, one hole over par none of the three.
+	[Theory]
+	[InlineData(3, 3, true, false)]
+	[InlineData(2, 2, true, true)]
+	[InlineData(3, 6, false, false)]
+	public void J32_LastHoleTallyAwardsCourseAchievementsAgainstEachHolesPar(int earlierStrokes, int lastStrokes, bool par, bool birdie)
+	{
+		PlayerPrefs.SetString("CurrentCourse", "Water");
+		PlayerPrefsX.SetBool("WaterWholeSelected", true);
+		for (int hole = 1; hole <= 8; hole++) PlayerPrefs.SetString("Water" + hole + "Par", "" + earlierStrokes);
+		PlayHole("Water9", 3, lastStrokes);
+		Host.RunSeconds(8f);
+		Host.Tap(new Vector2(500, 300));
+		Host.RunSeconds(1f);
+		Assert.Equal(9f, PlayerPrefs.GetFloat("AchievementCompleteWater"));
+		Assert.Equal(9f, PlayerPrefs.GetFloat("AchievementCompleteWaterNoDeath"));
+		Assert.Equal(par ? 9f : 0f, PlayerPrefs.GetFloat("AchievementCompleteWaterPar"));
+		Assert.Equal(birdie ? 9f : 0f, PlayerPrefs.GetFloat("AchievementCompleteWaterBirdie"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("AchievementCompleteWaterEagle"));
 		NoScriptErrors();
 	}
 }

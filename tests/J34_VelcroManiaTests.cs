@@ -259,11 +259,11 @@ public class J34_VelcroManiaTests : MinigameTest
 		NoScriptErrors();
 	}
 
-	// Passing 500 points adds 10 seconds to the clock. The target moves aside after each hit, as the game's targets
-	// move, so the next hamster doesn't land on the last one.
+	// Passing 500 points adds 10 seconds to the clock; reaching 900 pays the points achievement. The target moves aside
+	// after each hit, as the game's targets move, so the next hamster doesn't land on the last one.
 	[Theory]
 	[InlineData(5, false)]
-	[InlineData(6, true)]
+	[InlineData(10, true)]
 	public void J34_PassingFiveHundredPointsAddsTenSeconds(int hits, bool extended)
 	{
 		BuildVelcro();
@@ -277,6 +277,7 @@ public class J34_VelcroManiaTests : MinigameTest
 		}
 		Assert.Equal(hits * 90, Manager.GetScore());
 		Assert.StartsWith(extended ? "1:0" : "0:5", ((GUIViewText)Get(Manager, "m_timeText")).DisplayText);
+		Assert.Equal(hits * 90 >= 900 ? 999f : 0f, PlayerPrefs.GetFloat("AchievementVelcroPoints"));
 	}
 
 	// Losing the last life ends the run: game over, then the fail screen zeroes the lives and shows the tally.
