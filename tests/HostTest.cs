@@ -51,6 +51,17 @@ public abstract class HostTest
 		return source;
 	}
 
+	// A real-money item (coindoubler, goremode, removeads) bought as the player buys it: the shop's UnibillManager, online,
+	// hears the store complete the purchase, which only the test's own call to the billing stand-in does.
+	protected static void Buy(string product)
+	{
+		Host.SetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		Host.Build(J28_ShopTests.BuildShop);
+		Host.RunFrames(2);
+		Unibiller.TestCompletePurchase("com.braveria.boomboomhamstergolf." + product);
+		Host.SetReachability(NetworkReachability.NotReachable);
+	}
+
 	protected static void NoScriptErrors()
 	{
 		Assert.Empty(Host.Exceptions);

@@ -177,8 +177,8 @@ public class J09_CourseSelectTests : HostTest
 	[InlineData("ShowCustomization", "CustomizeController")]
 	public void J9_ButtonsLoadTheirHoleOrOpenTheirScreen(string method, string target)
 	{
-		PlayerPrefsX.SetBool("PurchasedWaterNightsLevels", true);
 		SelectCourseController select = StartSelectCourse();
+		if (target.StartsWith("WaterNight")) J10_PurchaseCourseTests.BuyNightCourse(select);
 		typeof(SelectCourseController).GetMethod(method).Invoke(select, new object[] { Button("WaterCourseTitleBtn") });
 		Host.RunSeconds(4f);
 		if (target.EndsWith("Controller")) Assert.Equal(target, GUIViewCore.Instance.ActiveController.name);

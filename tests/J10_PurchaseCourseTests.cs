@@ -9,6 +9,16 @@ public class J10_PurchaseCourseTests : HostTest
 		return GameObject.Find("PurchaseCourseController").GetComponent<PurchaseCourseController>();
 	}
 
+	// The night course bought with coins from its locked hole on the course select.
+	internal static void BuyNightCourse(SelectCourseController select)
+	{
+		StatManager.GetInstance().AddCoins(3000);
+		select.ChangeLevelWaterNight1(J09_CourseSelectTests.Button("WaterNightCourseTitleBtn"));
+		Host.RunSeconds(0.5f);
+		Purchase().Yes(null);
+		Host.RunSeconds(0.5f);
+	}
+
 	[Fact]
 	public void J10_CoinsUnlockTheNightCourse()
 	{

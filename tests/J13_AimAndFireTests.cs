@@ -14,6 +14,7 @@ public class J13_AimAndFireTests : GolfHoleTest
 		Assert.True(aim.x > 0.05f && aim.y > 0.1f, V(aim));
 		Assert.True(Played(Cannon, "MoveCannon_Once"));
 
+		Vector3 start = Cannon.m_firePos.position;
 		GameObject hamster = Fire(0.5f);
 		Assert.NotNull(hamster.GetComponent<HamsterTracker>());
 		Assert.Equal(30f, hamster.rigidbody.velocity.magnitude, 3);
@@ -23,7 +24,6 @@ public class J13_AimAndFireTests : GolfHoleTest
 		Assert.True(Cannon.IsLocked());
 		Assert.Same(FollowCamera.GetInstance().camera, Current);
 
-		Vector3 start = hamster.transform.position;
 		Assert.True(WaitFor(() => hamster.rigidbody.useGravity, 2f));
 		Assert.InRange(Vector3.Distance(start, hamster.transform.position), 25f, 26f);
 		Assert.True(WaitFor(() => HamsterTracker.GetInstance().IsOnGround(), 5f));

@@ -90,7 +90,7 @@ public class J18_ItemsTests : GolfHoleTest
 		SeaHole(gm => gm.m_numberOfRockets = 1);
 		Aim(20);
 		GameObject hamster = Fire(frames: 1);
-		Host.RunSeconds(0.3f);
+		Host.RunSeconds(0.2f);
 		Assert.True(Hud.m_rocketBtn.InputEnabled);
 		Hud.EnableRocket(Hud.m_rocketBtn);
 		Assert.Equal("x0", Hud.m_rocketText.DisplayText);

@@ -53,6 +53,7 @@ public class J20_DeathsTests : GolfHoleTest
 		Assert.True(Manager.GetCannon().IsIdle());
 		Assert.Null(GameObject.Find("BloodPool(Clone)"));
 		Assert.Equal(1f, PlayerPrefs.GetFloat("AchievementDeathByShark"));
+		Assert.Single(Host.Logs, l => l.StartsWith("Flurry event: Death |"));
 		NoScriptErrors();
 	}
 
@@ -83,8 +84,8 @@ public class J20_DeathsTests : GolfHoleTest
 	[InlineData(false, false, 6, "HamsterPoofHint", "SawRegular")]
 	public void J20_SawBladeKillsWithGoreOnlyWhenViolenceIsOn(bool violence, bool gorePurchased, int ghostsShown, string death, string bladeMaterial)
 	{
+		if (gorePurchased) Buy("goremode");
 		PlayerPrefsX.SetBool("ViolenceEnabled", violence);
-		PlayerPrefsX.SetBool("GorePurchased", gorePurchased);
 		PlayerPrefs.SetInt("TimesShownNormalGhost", ghostsShown);
 		SawBladeMaterialSwapper saw = null;
 		SeaHole(null, () => saw = SawBlade());

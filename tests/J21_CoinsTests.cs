@@ -16,13 +16,14 @@ public class J21_CoinsTests : GolfHoleTest
 		return coin;
 	}
 
+	// The crate stands 1.5 m in front of the muzzle: the hamster meets it in its first physics step.
 	[Fact]
 	public void J21_SmashedCrateCoinsFlyToTheHUDAndAreBankedWhenTheShotEnds()
 	{
 		SeaHole(null, () =>
 		{
 			GameObject crate = new GameObject("Crate");
-			Collider box = Box("CrateBox", new Vector3(0, 2, 12), new Vector3(3, 3, 1), 0, false, "Wood");
+			Collider box = Box("CrateBox", new Vector3(0, 2, 3f), new Vector3(3, 3, 1), 0, false, "Wood");
 			box.transform.parent = crate.transform;
 			BreakableObject breakable = box.gameObject.AddComponent<BreakableObject>();
 			breakable.m_breakableWall = Effect("CrateChunks");
@@ -57,7 +58,7 @@ public class J21_CoinsTests : GolfHoleTest
 	[InlineData(true, 2)]
 	public void J21_CoinDoublerDoublesTheCoinsBanked(bool doubler, int banked)
 	{
-		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
+		if (doubler) Buy("coindoubler");
 		PlayerPrefs.SetInt("CoinCount", 10);
 		SeaHole();
 		Camera cam = Manager.GetCurrentCamera();

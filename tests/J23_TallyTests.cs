@@ -44,7 +44,7 @@ public class J23_TallyTests : GolfHoleTest
 	public void J23_TapSkipsTallyBestOnlyIfBeatenCoinsDoubled(int earlierBest, bool doubler)
 	{
 		PlayerPrefs.SetInt("Water3HoleBest", earlierBest);
-		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
+		if (doubler) Buy("coindoubler");
 		PlayHole("Water3", 3, 2);
 		Host.RunSeconds(8f);
 		Host.Tap(new Vector2(500, 300));

@@ -58,6 +58,7 @@ public class J24_PauseMenuTests : GolfHoleTest
 		Assert.Equal(screen, GUIViewCore.Instance.ActiveController.name);
 		Assert.Equal(shop, PlayerPrefsX.GetBool("ShouldLoadShop"));
 		Assert.Equal(1f, Time.timeScale);
+		Assert.False(AudioListener.pause);
 		NoScriptErrors();
 	}
 }

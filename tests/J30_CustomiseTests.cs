@@ -70,8 +70,11 @@ public class J30_CustomiseTests : GolfHoleTest
 	[Fact]
 	public void J30_ChosenHatIsAttachedToTheHamster()
 	{
-		PlayerPrefsX.SetBool("PurchasedTop Hat", true);
-		J29_ShopItemsTests.OpenShop(0, BuildCustomise);
+		J29_ShopItemsTests.OpenShop(500, BuildCustomise);
+		J28_ShopTests.TapOn("Hats");
+		Host.RunSeconds(0.5f);
+		J28_ShopTests.TapOn(ShopItemsController.GetInstance().m_windows[0].GetComponent<GUIItemInfo>().m_buyBtn);
+		J28_ShopTests.TapOn("Yes");
 		MonoSingleton<GUIViewCore>.Instance.SwitchController("CustomizeController");
 		Host.RunSeconds(0.5f);
 		Assert.Equal("none", StatManager.GetInstance().GetCurrentHat());

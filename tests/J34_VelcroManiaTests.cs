@@ -210,6 +210,14 @@ public abstract class MinigameTest : HostTest
 		return endGame;
 	}
 
+	// Runs until the tally (VMEndGameController or TMTallyScreen) counts up the coins it has paid, and taps then.
+	protected static void CoinCountTap(Component tally)
+	{
+		for (int i = 0; i < 10000 && Get(tally, "m_state").ToString() != "CountingCoins"; i++) Host.RunFrames(1);
+		Assert.Equal("CountingCoins", Get(tally, "m_state").ToString());
+		Host.Tap(new Vector2(512, 100));
+	}
+
 	protected static void Fire()
 	{
 		Host.Tap(new Vector2(512, 384));
@@ -224,18 +232,22 @@ public class J34_VelcroManiaTests : MinigameTest
 	public void J34_VelcroShotScoresByColliderNameThenTallySavesBestAndLeaves()
 	{
 		VMEndGameController endGame = BuildVelcro();
-		Target("50point", 20f);
+		Collider face = Target("90point", 20f);
 		Assert.Equal("HUD", m_core.ActiveController.name);
 		Fire();
 		Host.RunSeconds(1f);
-		Assert.Equal(50, Manager.GetScore());
-		Assert.Equal("Score 50", ((GUIViewText)Get(Manager, "m_scoreText")).DisplayText);
+		Assert.Equal(90, Manager.GetScore());
+		Assert.Equal("Score 90", ((GUIViewText)Get(Manager, "m_scoreText")).DisplayText);
+		face.transform.parent.position += Vector3.right * 1.5f;
+		Fire();
 
 		Host.RunSeconds(62f);
 		Assert.Equal("EndGameScreen", m_core.ActiveController.name);
+		CoinCountTap(endGame);
 		Host.RunSeconds(12f);
-		Assert.Equal(80, PlayerPrefs.GetInt("VelcroMinigameHoleBest"));
-		Assert.Equal("80", endGame.m_bestText.DisplayText);
+		Assert.Equal(210, PlayerPrefs.GetInt("VelcroMinigameHoleBest"));
+		Assert.Equal("210", endGame.m_bestText.DisplayText);
+		Assert.Equal(1, PlayerPrefs.GetInt("CoinCount"));
 
 		endGame.SelectCourse(null);
 		Host.RunSeconds(3f);

@@ -180,14 +180,14 @@ public class J35_TargetMinigameTests : MinigameTest
 	}
 
 	// The tally saves a best only above the earlier one; coins are a 150th of the total, doubled with CoinDoubler, and
-	// a tap on the finished tally (as on its replay button) adds none again.
+	// a tap while they count up or on the finished tally (as on its replay button) adds none again.
 	[Theory]
 	[InlineData(0, false, 210, 1)]
 	[InlineData(500, true, 500, 2)]
 	public void J35_TallyKeepsTheHigherBestAndPaysCoins(int earlierBest, bool doubler, int best, int coins)
 	{
 		PlayerPrefs.SetInt("TargetMinigameHoleBest", earlierBest);
-		PlayerPrefsX.SetBool("PurchasedCoinDoubler", doubler);
+		if (doubler) Buy("coindoubler");
 		Build();
 		Collider face = Target("90point", 20f, "Splat", 0f, 40f);
 		TapToStart();
@@ -195,7 +195,8 @@ public class J35_TargetMinigameTests : MinigameTest
 		Host.RunSeconds(0.7f);
 		face.transform.parent.position += Vector3.right * 1.5f;
 		Shoot();
-		Host.RunSeconds(75f);
+		CoinCountTap(m_tally);
+		Host.RunSeconds(10f);
 		Assert.Equal(best, PlayerPrefs.GetInt("TargetMinigameHoleBest"));
 		Assert.Equal(coins, PlayerPrefs.GetInt("CoinCount"));
 		Host.Tap(new Vector2(512, 100));

@@ -139,6 +139,7 @@ public class J36_EndlessPepperTests : MinigameTest
 		Assert.True(Mathf.Abs(hamster.forward.x) < 0.05f);
 		Host.RunSeconds(2f);
 		Assert.True(EPManager.GetInstance().GetDistanceTraveled() > 5);
+		Assert.Equal("" + EPManager.GetInstance().GetDistanceTraveled(), HUD.GetInstance().GetGUIDistText().DisplayText);
 		Assert.Equal(2, Object.FindObjectsOfType(typeof(EPPathPiece)).Length);
 
 		// Onto the next piece: the start piece and its pipe go; then the rock beyond.
@@ -151,6 +152,7 @@ public class J36_EndlessPepperTests : MinigameTest
 		Host.RunSeconds(10f);
 		Assert.Equal("EndGameTally", m_core.ActiveController.name);
 		Assert.Equal("" + distance, m_tally.m_totalCountUpText.DisplayText);
+		Assert.Equal("" + distance, HUD.GetInstance().GetGUIDistText().DisplayText);
 		Assert.Equal(distance, PlayerPrefs.GetInt("EndlessPepperMinigameHoleBest"));
 		m_tally.SelectCourse(null);
 		Host.RunSeconds(3f);

@@ -98,6 +98,7 @@ public class J37_HamsterWarsTests : MinigameTest
 		Build();
 		GameObject crab = (GameObject)Object.Instantiate(m_hw.m_crabEnemyPrefab, new Vector3(0, 0, 110), Quaternion.identity);
 		Host.RunFrames(2);
+		Assert.Single(Object.FindObjectsOfType(typeof(HWPepper)));
 		HWPepper pepper = (HWPepper)Object.FindObjectOfType(typeof(HWPepper));
 		Host.RunSeconds(0.4f);
 		Assert.True(pepper.transform.position.z > 40.2f);

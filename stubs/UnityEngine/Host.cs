@@ -141,6 +141,11 @@ namespace UnityEngine
 
 		static bool Runs(MonoBehaviour b) { return !b.m_destroyed && b.m_enabled && b.m_gameObject.IsLive; }
 
+		static void StartPending()
+		{
+			foreach (MonoBehaviour b in Behaviours()) if (!b.m_started && Runs(b)) { b.m_started = true; Call(b, "Start"); }
+		}
+
 		static void Frame()
 		{
 			Input.BeginFrame();
@@ -154,12 +159,13 @@ namespace UnityEngine
 				Time.s_inFixedStep = true;
 				try
 				{
+					StartPending(); // a script made since the last step starts before its first FixedUpdate and physics step
 					foreach (MonoBehaviour b in Behaviours()) if (b.m_started && Runs(b)) Call(b, "FixedUpdate");
 					EngineSystems.FixedStep(Time.s_fixedDeltaTime);
 				}
 				finally { Time.s_inFixedStep = false; }
 			}
-			foreach (MonoBehaviour b in Behaviours()) if (!b.m_started && Runs(b)) { b.m_started = true; Call(b, "Start"); }
+			StartPending();
 			foreach (MonoBehaviour b in Behaviours()) if (b.m_started && Runs(b)) Call(b, "Update");
 			foreach (GameObject go in GameObject.s_scene.ToArray()) // Invoke runs on inactive objects too, as in Unity; coroutines don't
 				if (!go.m_destroyed && !go.IsAsset)

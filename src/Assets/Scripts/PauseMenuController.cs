@@ -71,6 +71,7 @@ public class PauseMenuController : GUIViewButtonEventList
 	public void Yes(GUIViewButton button)
 	{
 		Time.timeScale = 1.0f;
+		AudioListener.pause = false;
 		StatManager.GetInstance().SetShouldLoadShop(true);
 		SceneTransition.GetInstance().FadeToLoad("SelectCourseScreen", false);
 	}

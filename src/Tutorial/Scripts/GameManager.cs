@@ -519,7 +519,6 @@ public class GameManager : MonoBehaviour
             deathsWithParameters.Add("Was Putting?", "No");
             FlurryManager.Instance.LogEventWithParams("Death", deathsWithParameters);
             Vector3 launchVelocity = m_currentLauncher.GetComponent<AimCannon>().GetLastShotVelocity();
-            FlurryManager.Instance.LogEventWithParams("Death", deathsWithParameters);
 
             Dictionary<string, string> paramsD = new Dictionary<string, string>();
             paramsD.Add("DeathsInfo", string.Empty + m_currentLauncher.transform.position.x + "," + m_currentLauncher.transform.position.y + "," + m_currentLauncher.transform.position.z + "," +

@@ -112,6 +112,7 @@ public class EPManager : MonoBehaviour {
 
     public void AddDistanceTraveled(float dist) {
         m_distTraveled += m_distFactor * dist;
+        HUD.GetInstance().SetGUIDistText("" + (int)m_distTraveled);
         m_currentDifficulty = (int)(Mathf.Clamp01(m_distTraveled / m_distToMaxDifficulty) * 100.0f);
     }
 

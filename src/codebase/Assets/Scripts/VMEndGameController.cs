@@ -404,6 +404,7 @@ public class VMEndGameController : GUIViewButtonEventList
 			}
 			
 			StatManager.GetInstance().AddCoins(m_iCoins);
+			m_alreadyTapped = true; // the coins are paid: a tap while they count up must not pay them again
 			StartCoroutine(CountUpCoins());
 			if(m_coinsDone)
 			{

@@ -54,7 +54,7 @@ public class HWManager : MonoBehaviour
 		Instantiate (m_followCameraPrefab, transform.position, transform.rotation);
 
 		//Spawn one pepper to start.
-		Instantiate (m_pepperPrefab, m_pepperSpawnLocations[0].transform.position, Quaternion.identity);
+		m_currentPepper = Instantiate (m_pepperPrefab, m_pepperSpawnLocations[0].transform.position, Quaternion.identity) as GameObject;
 
 		MonoSingleton<GUIViewCore>.Instance.ObserverCamera = HWFollowCamera.GetInstance().camera;
 	}
