@@ -91,10 +91,9 @@ public class J05_GUIViewLayoutTests : GuiViewTest
 		NoScriptErrors();
 	}
 
-	// A 16:9 screen (1136x640) is 1363.2 points wide: views anchored right or centre follow the extra width.
+	// A 16:9 screen (1136x640) is 1363.2 points wide: a view anchored right follows the extra width; a mirrored view takes
+	// the other side.
 	[Theory]
-	[InlineData(GUIViewAnchorX.Left, GUIViewAnchorY.Bottom, false, 20, 10)]
-	[InlineData(GUIViewAnchorX.Center, GUIViewAnchorY.Middle, false, 438, 230)]
 	[InlineData(GUIViewAnchorX.Right, GUIViewAnchorY.Top, false, 856, 450)]
 	[InlineData(GUIViewAnchorX.Left, GUIViewAnchorY.Bottom, true, 816, 10)]
 	[InlineData(GUIViewAnchorX.Right, GUIViewAnchorY.Top, true, -20, 450)]

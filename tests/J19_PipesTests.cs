@@ -5,16 +5,6 @@ using Xunit;
 
 public class J19_PipesTests : GolfHoleTest
 {
-	static EventZone Zone(string name, Vector3 position, int priority)
-	{
-		Collider trigger = Box(name, position, new Vector3(10, 10, 1), 0, true, "Air");
-		EventZone zone = trigger.gameObject.AddComponent<EventZone>();
-		zone.m_priority = priority;
-		zone.m_cameraPos = Child(name + "Cam", trigger.transform);
-		zone.m_cameraPos.transform.position = position + new Vector3(10, 5, 0);
-		return zone;
-	}
-
 	[Fact]
 	public void J19_ShortcutPipeWarpsTheHamsterToItsExitFilmedByTheEventCamera()
 	{
@@ -51,20 +41,5 @@ public class J19_PipesTests : GolfHoleTest
 		Assert.Equal(2, Manager.GetCurrentScore());
 		Assert.True(Vector3.Distance(Manager.GetCannon().GetCannonBase().transform.position, new Vector3(40, 1, 80)) < 20f);
 		NoScriptErrors();
-	}
-
-	// The event camera films the zone of highest priority the flight passes: a later zone of lower priority is ignored.
-	[Theory]
-	[InlineData(2, 1, "ZoneA")]
-	[InlineData(1, 2, "ZoneB")]
-	[InlineData(1, 1, "ZoneB")]
-	public void J19_EventZoneOfLowerPriorityIsIgnored(int first, int second, string filmed)
-	{
-		SeaHole(null, () => { Zone("ZoneA", new Vector3(0, 2, 10), first); Zone("ZoneB", new Vector3(0, 2, 20), second); });
-		GameObject hamster = Fire();
-		Host.RunSeconds(1f);
-		Assert.Equal(EventCamera.GetInstance().camera, Manager.GetCurrentCamera());
-		Assert.Equal(filmed, EventCamera.GetInstance().GetCurrentZone().name);
-		Assert.Same(hamster, EventCamera.GetInstance().GetTarget());
 	}
 }

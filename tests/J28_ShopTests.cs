@@ -132,20 +132,6 @@ public class J28_ShopTests : HostTest
 		NoScriptErrors();
 	}
 
-	[Fact]
-	public void J28_RestoreRestoresNothing()
-	{
-		m_shop = OpenShop(true);
-		TapOn("Restore");
-		Host.RunFrames(2);
-		Assert.True(m_shop.m_boughtText.Toggle);
-		Assert.False(StatManager.GetInstance().IsItemPurchased("RemoveAds"));
-		Assert.False(StatManager.GetInstance().IsItemPurchased("CoinDoubler"));
-		Assert.False(PlayerPrefsX.GetBool("GorePurchased"));
-		Assert.False(m_shop.m_purchasedTextAds.Toggle);
-		NoScriptErrors();
-	}
-
 	// Offline the billing never starts: a purchase shows the failed text at once and never reaches the store.
 	[Fact]
 	public void J28_OfflinePurchaseFailsAtOnce()

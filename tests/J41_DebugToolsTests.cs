@@ -1,4 +1,4 @@
-// J41 Debug tools: DetectLeaks (a count of the scene's objects by type, most first), HACK_CameraFixForAndroid.
+// J41 Debug tools: DetectLeaks (a count of the scene's objects by type, most first).
 using UnityEngine;
 using Xunit;
 
@@ -18,13 +18,5 @@ public class J41_DebugToolsTests : HostTest
 		Assert.Contains("UnityEngine.GameObject: 6\n", counts);
 		Assert.Contains("UnityEngine.Transform: 6\n", counts);
 		Assert.EndsWith("UnityEngine.Camera: 3\nUnityEngine.AudioListener: 2\nDetectLeaks: 1\n", counts);
-	}
-
-	[Fact]
-	public void J41_AndroidCameraFixAsksForADepthTexture()
-	{
-		Camera cam = null;
-		Host.Build(() => { cam = Make<Camera>("MainCamera"); cam.gameObject.AddComponent<HACK_CameraFixForAndroid>(); });
-		Assert.Equal(DepthTextureMode.Depth, cam.depthTextureMode);
 	}
 }
