@@ -37,7 +37,14 @@ public class AssetBundleTag
 	
 	public override int GetHashCode ()
 	{
-		return base.GetHashCode ();
+		unchecked
+		{
+			int hash = 17;
+			hash = hash * 31 + Type.GetHashCode ();
+			hash = hash * 31 + (BundleName != null ? BundleName.GetHashCode () : 0);
+			hash = hash * 31 + (AssetName != null ? AssetName.GetHashCode () : 0);
+			return hash;
+		}
 	}
 	
 	public static bool operator == (AssetBundleTag a, AssetBundleTag b)
