@@ -19,7 +19,8 @@ public class MeshParticleFadeOut : MonoBehaviour
 			float lifeAmount = particles[i].lifetime / particles[i].startLifetime;
 			Color origColor = Color.white;
 			origColor.a = Mathf.Lerp( 0, 1, lifeAmount );
-			renderer.material.SetColor( "_Color", origColor );
+			particles[i].color = origColor;
 		}
+		particleEmitter.SetParticles( particles, particles.Length );
 	}
 }

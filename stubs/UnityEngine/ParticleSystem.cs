@@ -10,6 +10,7 @@ namespace UnityEngine
 		{
 			public float lifetime { get; set; } // remaining
 			public float startLifetime { get; set; }
+			public Color color { get; set; }
 		}
 
 		List<Particle> m_particles = new List<Particle>();
@@ -37,6 +38,7 @@ namespace UnityEngine
 			m_particles.CopyTo(0, particles, 0, n);
 			return n;
 		}
+		public void SetParticles(Particle[] particles, int size) { m_particles = new List<Particle>(particles).GetRange(0, size); }
 
 		internal void Step(float dt)
 		{
