@@ -326,7 +326,7 @@ public class GoatorcycleEnemy : MonoBehaviour
 				m_startTiltRotation = this.transform.rotation;
 
 				// Get the amount we want to tilt the goat towards the hamster
-				Vector3 toHamster = m_desiredPos - this.transform.position;				
+				Vector3 toHamster = m_hamster.transform.position - this.transform.position;				
                 m_angleBetweenGoatAndHamster = Vector3.Angle(this.transform.forward,toHamster);
 				float angleModifier = m_maxLeanAngle * Mathf.Clamp01(m_angleBetweenGoatAndHamster/m_maxLeanAngle);
 
