@@ -178,7 +178,7 @@ public class EventCamera : MonoBehaviour
 		case CameraBehavior.ORBIT:
 			// Calculation for orbiting.
 			m_orbitAng += Time.deltaTime;
-			transform.RotateAround(Vector3.up, m_orbitRate * m_orbitAng);
+			transform.RotateAround(m_target.transform.position, Vector3.up, m_orbitRate * Time.deltaTime * Mathf.Rad2Deg);
 			transform.LookAt(m_target.transform.position);
 			break;
 		}
