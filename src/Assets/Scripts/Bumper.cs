@@ -25,6 +25,7 @@ public class Bumper : MonoBehaviour
 				m_velocity = (col.rigidbody.velocity.magnitude * m_bounceStrength);
 				col.rigidbody.velocity = cp.normal * m_velocity;
 				animation.Play ("BumperReaction");
+				break;
 			}
 		}
 	}
