@@ -58,7 +58,7 @@ public class HamsterCollider : MonoBehaviour {
                     }
                     GameManager.GetInstance().TimerEnabled(false);
 
-                    m_safeLoc = contact.otherCollider.gameObject.transform.FindChild( "SafePos" ).transform;
+                    m_safeLoc = contact.otherCollider.gameObject.transform.FindChild( "SafePos" );
                     if( m_safeLoc != null )
                     {
                         GameManager.GetInstance().UpdateShotPos( m_safeLoc );
