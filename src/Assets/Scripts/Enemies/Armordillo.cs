@@ -98,6 +98,7 @@ public class Armordillo : MonoBehaviour
             SpawnReward();
             Destroy(splash, 3.0f);
             Destroy(gameObject, 2.0f);
+            enabled = false;
         }
 
         switch (m_state)
@@ -330,9 +331,10 @@ public class Armordillo : MonoBehaviour
             {
                 rigidbody.isKinematic = false;
                 transform.LookAt(m_hamster.transform.position);
-                transform.rotation = Quaternion.Euler(0.0f, transform.rotation.y, transform.rotation.z);
+                transform.rotation = Quaternion.Euler(0.0f, transform.eulerAngles.y, transform.eulerAngles.z);
                 rigidbody.velocity = velProjected * 2.0f;
                 m_isOnGround = false;
+                m_wasHit = true;
             }
             Quaternion barelOriginalAngle = m_cannon.transform.rotation;
             m_cannon.transform.localRotation = Quaternion.Euler(-45, 0.0f, 0.0f);
