@@ -180,7 +180,10 @@ public class FollowCamera : MonoBehaviour
     public void SetToSharkDeath(Vector3 idealPos, GameObject followTarget = null, bool shouldFollow = false)
     {
         m_idealPos = idealPos;
-        m_target = followTarget;
+        if (followTarget != null)
+        {
+            m_target = followTarget;
+        }
         m_deathFollow = shouldFollow;
         m_allowSharkPosUpdate = true;
         ChangeState(CameraState.SharkDeath);
@@ -411,12 +414,12 @@ public class FollowCamera : MonoBehaviour
             m_tallyBlendTime += Time.deltaTime;
             float t = m_tallyBlendTime / 0.5f;
 
-            float endYRot = m_oldRotation.x - 30;
+            float endYRot = m_oldRotation.eulerAngles.x - 30;
 
             Vector3 endTally = m_tallyPos;
             endTally.y -= 4.0f;
             transform.position = Vector3.Lerp(endTally, m_tallyPos, t);
-            transform.rotation = Quaternion.Euler(Mathf.Lerp(m_oldRotation.x, endYRot, t), m_oldRotation.y, m_oldRotation.z);
+            transform.rotation = Quaternion.Euler(Mathf.Lerp(m_oldRotation.eulerAngles.x, endYRot, t), m_oldRotation.eulerAngles.y, m_oldRotation.eulerAngles.z);
 
             if (t > 1.0f)
             {
