@@ -353,7 +353,7 @@ public class GUIView : MonoBehaviour, GUIViewBase
 	{
 		Ray ray = RayInTexture(textureScreenRect,pos,sizeInPointSpace,renderingCamera); 
 		float mag = Vector3.Distance(renderingCamera.transform.position , targetPosition);
-		int layerMask = 1 << (int) mask;
+		int layerMask = mask.value;
 		RaycastHit hit;
 		if(Physics.Raycast(ray , out hit , mag , layerMask))
 		{
