@@ -27,7 +27,7 @@ public class J18_ItemsTests : GolfHoleTest
 		Assert.True(chute.animation.IsPlaying("Open"));
 		float height = hamster.transform.position.y;
 		Host.RunSeconds(3f);
-		Assert.True(Mathf.Abs(hamster.transform.position.y - height) < 1f);
+		Assert.InRange(height - hamster.transform.position.y, 6f, 12f); // down at the chute's speed, not in free fall
 		Assert.NotNull(chute.transform.parent);
 
 		Host.RunSeconds(3f);

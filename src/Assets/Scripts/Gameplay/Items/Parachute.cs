@@ -142,7 +142,7 @@ public class Parachute : MonoBehaviour
 		case HamsterState.Parachute:
 			
 			// VERTICAL MOVEMENT
-			transform.position -= Vector3.down * m_downSpeed * Time.deltaTime;
+			transform.position += Vector3.down * m_downSpeed * Time.deltaTime;
 			transform.rotation = Quaternion.LookRotation (FollowCamera.GetInstance().transform.forward);
 			
 			// CHANGE STATE
