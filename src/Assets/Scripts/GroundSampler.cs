@@ -51,6 +51,7 @@ public class GroundSampler : MonoBehaviour
 	void Start()
 	{
 		m_oceanVerts = GameObject.Find("sea").GetComponent<ModifyVerts>();
+		CheckForGround();
 	}
 
 	void FixedUpdate()
