@@ -32,6 +32,18 @@ public class J14_FlightAndLandingTests : GolfHoleTest
 		NoScriptErrors();
 	}
 
+	// A hamster splatted on a 1.5 m wall slides down it and drops off its lower edge: the shot ends.
+	[Fact]
+	public void J14_SplattedHamsterSlidesOffTheWallsLowerEdgeAndTheShotEnds()
+	{
+		SeaHole(null, () => Box("SplatWall", new Vector3(0, 2, 6f), new Vector3(6, 1.5f, 0.5f), 0, false, "Splat"));
+		GameObject hamster = Fire(1f);
+		Assert.True(WaitFor(() => hamster == null, 6f));
+		Assert.Equal(2, Manager.GetCurrentScore());
+		Assert.Same(AimCamera.GetInstance().camera, Current);
+		NoScriptErrors();
+	}
+
 	[Fact]
 	public void J14_HamsterRollingIntoTheHoleFromTheCannonIsAHoleInOne()
 	{

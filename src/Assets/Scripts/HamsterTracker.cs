@@ -406,9 +406,9 @@ public class HamsterTracker : MonoBehaviour
             case HamsterState.HS_SLIDE_DOWN:
                 Ray r = new Ray(m_hamsterTransform.position, transform.forward); 
                 RaycastHit hit = new RaycastHit(); 
-                if (Physics.Raycast(r, out hit))
+                bool rayHit = Physics.Raycast(r, out hit);
                 {
-                    if (hit.distance > 1.0f || m_stateTime > 3.0f)
+                    if (!rayHit || hit.distance > 1.0f || m_stateTime > 3.0f)
                     {
                         transform.position += m_hamsterTransform.localPosition; 
                         m_hamsterTransform.localPosition = Vector3.zero; 
