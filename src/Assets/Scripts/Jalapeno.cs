@@ -419,8 +419,10 @@ public class JalapenoController : MonoBehaviour
 			case HamsterState.Uncurl:
 			{
 				Vector3 newPos = m_hamster.transform.position;
-				newPos.y -= 0.8f;
+				newPos.y += 0.8f;
 				m_hamster.transform.position = newPos;
+				
+				m_player.StopSound("Running_Loop");
 				
 				m_runningAnim.weight = 0.0f;
 				m_hamster.animation["EatFreakOut"].weight = 0.0f;
@@ -479,7 +481,7 @@ public class JalapenoController : MonoBehaviour
 				
 				m_hamster.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 				
-				m_timeLeft = 0.0f;
+				m_timeLeft = 60.0f;
 				
 				m_player.StopSound("Running_Loop");
 				
