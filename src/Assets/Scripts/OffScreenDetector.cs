@@ -32,7 +32,7 @@ public class OffScreenDetector : MonoBehaviour
 		
 		
 		m_halfWidth = (int)(m_window.SizeInPointSpace.x/2.0f);
-		m_halfHeight = (int)(m_window.SizeInPointSpace.x/2.0f);
+		m_halfHeight = (int)(m_window.SizeInPointSpace.y/2.0f);
 	
 		m_screenWidth = MonoSingleton<GUIViewCore>.Instance.SizeInPointSpace.x;
 		m_screenHeight = MonoSingleton<GUIViewCore>.Instance.SizeInPointSpace.y;
