@@ -85,6 +85,7 @@ public class PauseMenuController : GUIViewButtonEventList
 	public void Replay(GUIViewButton button)
 	{	
 		Time.timeScale = 1.0f;
+		AudioListener.pause = false;
 		SceneTransition.GetInstance().FadeToLoad(Application.loadedLevelName, false);
 	}
 	
