@@ -67,6 +67,7 @@ public class PauseMinigameMenu : GUIViewButtonEventList
 	
 	public void Replay(GUIViewButton button)
 	{	
+		Time.timeScale = 1.0f;
 		Application.LoadLevel (Application.loadedLevel);
 	}
 	
