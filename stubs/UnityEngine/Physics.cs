@@ -35,6 +35,7 @@ namespace UnityEngine
 		internal ContactPoint[] m_Contacts;
 		internal Vector3 m_RelVel;
 		public Rigidbody rigidbody { get { return m_Body; } }
+		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Body != null ? m_Body.transform : m_Collider.transform; } }
 		public GameObject gameObject { get { return m_Body != null ? m_Body.gameObject : m_Collider.gameObject; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }

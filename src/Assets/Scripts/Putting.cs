@@ -786,6 +786,10 @@ public class Putting : MonoBehaviour
 
 	private void OnCollisionExit(Collision colInfo)
 	{
+		if(colInfo.collider.tag == "MovingPlatform" && transform.parent == colInfo.collider.transform)
+		{
+			transform.parent = null;
+		}
 		if(colInfo.contacts.Length > 0)
 		{
 			HUD.GetInstance().JalapenoButtonEnabled(false);
