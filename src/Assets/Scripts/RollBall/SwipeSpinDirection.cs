@@ -110,6 +110,7 @@ public class SwipeSpinDirection : MonoBehaviour
 					case TouchPhase.Ended:
 					case TouchPhase.Canceled:
 					{
+						m_finalTouchPos = touch.position;
 						inputTouchAccept = true;
 						break;
 					}
@@ -128,6 +129,7 @@ public class SwipeSpinDirection : MonoBehaviour
 		}
 		else if (Input.GetMouseButtonUp(0)) 
 		{
+			m_finalTouchPos = Input.mousePosition;
 			inputTouchAccept = true;
 		}
 
