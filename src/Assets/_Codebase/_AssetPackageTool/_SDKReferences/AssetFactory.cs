@@ -139,7 +139,10 @@ public class AssetFactory : MonoBehaviour
                         {
                             UnityEngine.Debug.LogError("Asset group was told other objects where loading by other group and could not locate them.");
                         }
-                        AssetFactory.Instance.PendingAssetsProcessingByOtherGroups.Add(neededAssets);
+                        if (AssetFactory.Instance.PendingAssetsProcessingByOtherGroups.Contains(neededAssets) == false)
+                        {
+                            AssetFactory.Instance.PendingAssetsProcessingByOtherGroups.Add(neededAssets);
+                        }
                         haveWeAlwaysHadWhatWeNeed = true;
                     }
                 }
@@ -639,6 +642,7 @@ public class AssetFactory : MonoBehaviour
         if (m_assetDataBase != null)
         {
             m_assetDataBase.Clear();
+            m_assetDataBase = null;
         }
 
         if (destroy == true)
