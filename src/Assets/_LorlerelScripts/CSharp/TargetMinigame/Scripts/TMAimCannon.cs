@@ -238,6 +238,9 @@ public class TMAimCannon : MonoBehaviour
                     for(int i = 0; i < numTouch; ++i)
                     {
 	                    Touch currentTouch = Input.GetTouch(i);
+	                    isTouching = false;
+	                    isTouchDown = false;
+	                    isTouchUp = false;
 	                    touchPosition = currentTouch.position;
 	                    switch (currentTouch.phase) 
 	                    {
