@@ -23,12 +23,13 @@ namespace UnityEngine
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
-		public static float LerpAngle(float a, float b, float t)
+		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
+		public static float DeltaAngle(float current, float target)
 		{
-			float d = b - a;
+			float d = target - current;
 			d -= (float)Math.Floor(d / 360f) * 360f;
 			if (d > 180f) d -= 360f;
-			return a + d * Clamp01(t);
+			return d;
 		}
 		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
 		// Critically damped spring (Game Programming Gems 4), maxSpeed = Infinity, deltaTime = Time.deltaTime.

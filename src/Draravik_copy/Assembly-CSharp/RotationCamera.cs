@@ -190,7 +190,7 @@ public class RotationCamera : MonoBehaviour {
             if (Input.GetMouseButtonDown(1)) {
                 m_startInputPos = Input.mousePosition;
                 m_multiToouchWaitingToResetCamera = false;
-                m_multiTouchPrevRotY = m_multiTouchRotY = this.transform.eulerAngles.y;
+                m_multiTouchPrevRotY = m_multiTouchRotY = Mathf.DeltaAngle(m_initialEulerY, this.transform.eulerAngles.y);
                 m_multiTouchPrevHeight = m_multiTouchHeightIdeal = m_multiTouchCamHeight;
             }
             else if (Input.GetMouseButton(1)) {
