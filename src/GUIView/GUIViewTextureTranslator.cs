@@ -82,7 +82,7 @@ public class GUIViewTextureTranslator : GUIViewTextureManipulator
 
         foreach (GUIView view in views)
         {
-            if (((view.gameObject.layer | Mask) == view.gameObject.layer) && view.ContainsPoint(MonoSingleton<GUIViewInputManager>.Instance.CurrentCursorState.Position) && view.Toggle)
+            if ((Mask == 0 || ((1 << view.gameObject.layer) & Mask) != 0) && view.ContainsPoint(MonoSingleton<GUIViewInputManager>.Instance.CurrentCursorState.Position) && view.Toggle)
             {
                 Debug.Log(view.name);
                 return view.gameObject;
