@@ -26,7 +26,7 @@ public class GUIViewRadioButton : MonoBehaviour
                 aButton.ForceSelect = true;
                 aButton.ReCalculate();
             }
-            else if (aButton != button && button.CurrentState == GUIViewButton.ButtonState.Selected)
+            else if (aButton != button && aButton.CurrentState == GUIViewButton.ButtonState.Selected)
             {
                 aButton.ForceSelect = false;
                 aButton.ReCalculate();
