@@ -244,6 +244,9 @@ public class VAimCannon : MonoBehaviour
                     {
                         Touch touch = Input.GetTouch(i);
                         touchPos = touch.position;
+                        touchDown = false;
+                        touching = false;
+                        touchUp = false;
 
                         switch (touch.phase)
                         {
