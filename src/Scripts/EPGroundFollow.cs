@@ -53,6 +53,10 @@ public class EPGroundFollow : MonoBehaviour
 				//Moving platform
 				transform.parent = hit.transform;
 			}
+			else if(transform.parent != null && transform.parent.tag == "MovingPlatform")
+			{
+				transform.parent = null;
+			}
 
 			//Align vectors if grounded
 			if(m_airborne == false)
