@@ -166,7 +166,7 @@ public class VHamsterTracker : MonoBehaviour {
 		Vector3 colNormal = colInfo.contacts[0].normal;
 		
 		if (!m_hitTarget) {
-			if (colInfo.transform != null) {
+			if (colInfo.transform.parent != null) {
 				
 				float colY = colInfo.transform.parent.transform.eulerAngles.y;
 				Debug.Log("Y Rotation: " + colY);
@@ -394,7 +394,7 @@ public class VHamsterTracker : MonoBehaviour {
 				transform.rotation = m_splatRot;
 				// Rotate to a random angle on the plane that the hamster has touched.
 				int randRot = Random.Range(0, 360);
-				transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, randRot);
+				transform.rotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, randRot);
 				
 				// Make sure the hamster falls of the surface and continutes to slide down
 				rigidbody.velocity = Vector3.zero;
@@ -447,7 +447,7 @@ public class VHamsterTracker : MonoBehaviour {
 			break;
 		case HamsterState.HS_SPLAT:
 			if (!m_hamsterTransform.animation.IsPlaying(m_animNames[5]) && !m_hitTarget || 
-				transform.parent.tag == "MiniTarget") {
+				transform.parent != null && transform.parent.tag == "MiniTarget") {
 				m_velcroStickTimer -= Time.deltaTime;
 			}
 			break;
