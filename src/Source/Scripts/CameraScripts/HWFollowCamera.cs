@@ -173,8 +173,11 @@ public class HWFollowCamera : MonoBehaviour
 		m_direction.Normalize();
 		
 		//Do the rotation stuff
-		m_wantedRotation = Quaternion.LookRotation(m_direction);
-		m_wantedRotationAng = m_wantedRotation.eulerAngles.y;
+		if (m_direction != Vector3.zero)
+		{
+			m_wantedRotation = Quaternion.LookRotation(m_direction);
+			m_wantedRotationAng = m_wantedRotation.eulerAngles.y;
+		}
 		
 		//Set the height to wanted
 		m_wantedHeight = myPos.y + m_followHeight;
