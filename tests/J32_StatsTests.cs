@@ -25,20 +25,22 @@ public class J32_StatsTests : GolfHoleTest
 	}
 
 	// The whole Water course ends on hole 9, where the tally's tap checks every hole's strokes against its own par: all at
-	// par gains the par award, all one under the birdie award too, one hole over par none of the three.
+	// par gains the par award, all one under the birdie award too, one hole over par none of the three. A tally counted to
+	// its end without a tap checks them too.
 	[Theory]
-	[InlineData(3, 3, true, false)]
-	[InlineData(2, 2, true, true)]
-	[InlineData(3, 6, false, false)]
-	public void J32_LastHoleTallyAwardsCourseAchievementsAgainstEachHolesPar(int earlierStrokes, int lastStrokes, bool par, bool birdie)
+	[InlineData(3, 3, true, false, true)]
+	[InlineData(2, 2, true, true, true)]
+	[InlineData(3, 6, false, false, true)]
+	[InlineData(3, 3, true, false, false)]
+	public void J32_LastHoleTallyAwardsCourseAchievementsAgainstEachHolesPar(int earlierStrokes, int lastStrokes, bool par, bool birdie, bool tap)
 	{
 		PlayerPrefs.SetString("CurrentCourse", "Water");
 		PlayerPrefsX.SetBool("WaterWholeSelected", true);
 		for (int hole = 1; hole <= 8; hole++) PlayerPrefs.SetString("Water" + hole + "Par", "" + earlierStrokes);
 		PlayHole("Water9", 3, lastStrokes);
 		Host.RunSeconds(8f);
-		Host.Tap(new Vector2(500, 300));
-		Host.RunSeconds(1f);
+		if (tap) Host.Tap(new Vector2(500, 300));
+		Host.RunSeconds(tap ? 1f : 16f);
 		Assert.Equal(9f, PlayerPrefs.GetFloat("AchievementCompleteWater"));
 		Assert.Equal(9f, PlayerPrefs.GetFloat("AchievementCompleteWaterNoDeath"));
 		Assert.Equal(par ? 9f : 0f, PlayerPrefs.GetFloat("AchievementCompleteWaterPar"));

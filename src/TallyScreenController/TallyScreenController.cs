@@ -556,6 +556,10 @@ public class TallyScreenController : GUIViewButtonEventList
 			}
 			if (m_wholeCourseSelected)
 			{
+				if (Application.loadedLevelName == m_currentCourseName + 9)
+				{
+					StatManager.GetInstance().CheckForCourseStats(m_currentCourseName);
+				}
 				StatManager.GetInstance().SetOverallTotal(m_currentCourseName, m_iTotal);
 				m_overallTotal = StatManager.GetInstance().GetOverallTotal(m_currentCourseName);
 				
