@@ -132,7 +132,8 @@ public class TextReaction : MonoBehaviour
 			m_flashTimer -= Time.deltaTime;
 			if (m_flashTimer < 0.0f)
 			{
-				m_text.Toggle = GetDarkText().Toggle = !m_text.Toggle;
+				m_text.Toggle = !m_text.Toggle;
+				if (GetDarkText() != null) GetDarkText().Toggle = m_text.Toggle;
 				m_flashTimer = 0.5f;
 			}
 			break;
@@ -191,7 +192,8 @@ public class TextReaction : MonoBehaviour
 	
 	public void DisableFlashing()
 	{
-		m_text.Toggle = GetDarkText().Toggle = false;
+		m_text.Toggle = false;
+		if (GetDarkText() != null) GetDarkText().Toggle = false;
 		ChangeState(TextState.Idle);
 	}
 	
