@@ -376,8 +376,8 @@ public class GUIViewButton : GUIViewInput
             bool success = true;
             foreach(string methodName in AllStateEvents[(int)buttonState])
             {
-                System.Type type = (ParentController.EventList as System.Object).GetType();
-                MethodInfo info = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.GetProperty);
+                System.Type type = (ParentController != null && ParentController.EventList != null) ? (ParentController.EventList as System.Object).GetType() : null;
+                MethodInfo info = type != null ? type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.GetProperty) : null;
                 if(info != null && ParentController.EventList != null)
                 {
                     info.Invoke(ParentController.EventList, new object[]{ this });
