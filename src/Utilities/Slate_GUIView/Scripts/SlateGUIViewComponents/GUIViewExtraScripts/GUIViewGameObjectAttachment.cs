@@ -11,7 +11,7 @@ public class GUIViewGameObjectAttachment : GUIView
     {
         UpdateConnectionToAttachedGameObject();
 
-        if(AttachedGameObject != null)
+        if(AttachedGameObject != null && MonoSingleton<GUIViewCore>.Instance.ObserverCamera != null)
         {
             Vector2 screenSpacePosition = (Vector2)MonoSingleton<GUIViewCore>.Instance.ObserverCamera.WorldToScreenPoint(AttachedGameObject.transform.position); 
             Vector2 pointSpace = MonoSingleton<GUIViewCore>.Instance.GetScreenSpacePositionInPointSpace(screenSpacePosition);
