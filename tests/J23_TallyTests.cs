@@ -59,9 +59,11 @@ public class J23_TallyTests : GolfHoleTest
 	}
 
 	// The last hole of a whole course: Next opens the score card (added to the hole) with every hole's line and the course
-	// total, which beats the course best.
-	[Fact]
-	public void J23_LastHoleOfCourseShowsScoreCardWithCourseTotal()
+	// total, which beats the course best; Ok and Back go on to the course select.
+	[Theory]
+	[InlineData("Ok")]
+	[InlineData("Back")]
+	public void J23_LastHoleOfCourseShowsScoreCardWithCourseTotal(string exit)
 	{
 		PlayerPrefs.SetString("CurrentCourse", "Water");
 		PlayerPrefsX.SetBool("WaterWholeSelected", true);
@@ -83,7 +85,7 @@ public class J23_TallyTests : GolfHoleTest
 		Assert.Equal(2374, PlayerPrefs.GetInt("WaterCourseBest"));
 		Assert.Equal(0f, Time.timeScale);
 
-		card.Ok(null);
+		typeof(ScoreCardController).GetMethod(exit).Invoke(card, new object[] { null });
 		Host.RunSeconds(4f);
 		Assert.Equal("SelectCourseScreen", Application.loadedLevelName);
 		NoScriptErrors();

@@ -76,6 +76,7 @@ public class ScoreCardController : GUIViewButtonEventList {
         }
 
         if (GameManager.GetInstance().CourseEnded()) {
+            Time.timeScale = 1.0f;
             SceneTransition.GetInstance().FadeToLoad("SelectCourseScreen");
         }
         else {
