@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class HoleInfo : MonoBehaviour
@@ -30,7 +31,7 @@ public class HoleInfo : MonoBehaviour
 			}
 
 			float parVal = 0.0f;
-			float.TryParse(columns[3], out parVal);
+			float.TryParse(columns[3], NumberStyles.Float, CultureInfo.InvariantCulture, out parVal);
 
 			PlayerPrefs.SetString(columns[0] + "Name", columns[1]);
 			PlayerPrefs.SetString(columns[0] + "ParExpected", columns[2]);
