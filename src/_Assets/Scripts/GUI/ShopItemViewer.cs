@@ -229,6 +229,10 @@ public class ShopItemViewer : MonoBehaviour
         ? y = m_yItemOffsets[m_rightMostIndex]
         : y = m_nextCamPos.y;
         m_nextItemPos = new Vector3(m_nextCamPos.x, y, m_nextCamPos.z + m_itemOffset);
+        if (m_items[0].m_itemType == ItemObject.ItemType.HamsterSkin)
+        {
+            m_nextItemPos += m_hamsterSkinOffset;
+        }
 
         //Spawn next item and assign to last cam
         m_currentSpawnedItems[4] = m_items[m_rightMostIndex];
@@ -277,6 +281,10 @@ public class ShopItemViewer : MonoBehaviour
         : y = m_nextCamPos.y;
 
         m_nextItemPos = new Vector3(m_nextCamPos.x, y, m_nextCamPos.z + m_itemOffset);
+        if (m_items[0].m_itemType == ItemObject.ItemType.HamsterSkin)
+        {
+            m_nextItemPos += m_hamsterSkinOffset;
+        }
 
         //Spawn next item and assign to first cam
 
