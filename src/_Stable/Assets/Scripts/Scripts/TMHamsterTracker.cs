@@ -148,7 +148,7 @@ public class TMHamsterTracker : MonoBehaviour
 
             case HamsterState.HS_SPLAT:
                 {
-                    if (!this.m_hamsterTransform.animation.IsPlaying("Splat") && !m_hitTarget || transform.parent.tag == "MiniTarget")
+                    if (!this.m_hamsterTransform.animation.IsPlaying("Splat") && !m_hitTarget || transform.parent != null && transform.parent.tag == "MiniTarget")
                     {
                         m_velcroStickTimer -= Time.deltaTime;
                     }
@@ -206,7 +206,7 @@ public class TMHamsterTracker : MonoBehaviour
                     m_hasTriggeredSplat = true;
                     transform.rotation = m_splatRot;
                     int randZDegree = UnityEngine.Random.Range(0, 360);
-                    transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, randZDegree);
+                    transform.rotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, randZDegree);
                     rigidbody.velocity = Vector3.zero;
                     rigidbody.useGravity = false;
                     rigidbody.isKinematic = true;
@@ -242,8 +242,11 @@ public class TMHamsterTracker : MonoBehaviour
         if (!m_hitTarget)
         {
 
-            float parentYRotation = colInfo.transform.parent.transform.eulerAngles.y;
-            Debug.Log("Y Rotation: " + parentYRotation);
+            if (colInfo.transform.parent != null)
+            {
+                float parentYRotation = colInfo.transform.parent.transform.eulerAngles.y;
+                Debug.Log("Y Rotation: " + parentYRotation);
+            }
 
             switch (colInfo.gameObject.name)
             {
