@@ -29,6 +29,7 @@ public class TMPauseMenu : GUIViewButtonEventList
 
     public void Replay(GUIViewButton button)
     {
+		Time.timeScale = 1.0f;
 		Application.LoadLevel(Application.loadedLevel);
     }
 
