@@ -67,22 +67,18 @@ public class Timer : MonoBehaviour
 	{
 		if (!this.m_timesUp)
 		{
-			this.m_restSeconds = (float)this.m_seconds - (Time.time - this.m_startTime);
-			int num = Mathf.CeilToInt(this.m_restSeconds);
-			this.m_secondsFormatted = num % 60;
-			int num2 = num / 60;
-			GUIViewText lightText = this.m_lightText;
-			string displayText = string.Format("{0:0}:{1:00}", num2, this.m_secondsFormatted);
-			this.m_darkText.DisplayText = displayText;
-			lightText.DisplayText = displayText;
+			this.m_restSeconds = this.m_seconds - (Time.time - this.m_startTime);
+			int seconds = Mathf.CeilToInt(this.m_restSeconds);
+			this.m_secondsFormatted = seconds % 60;
+			this.m_lightText.DisplayText = this.m_darkText.DisplayText = string.Format("{0:0}:{1:00}", seconds / 60, this.m_secondsFormatted);
 			if (this.m_restSeconds <= 0f)
 			{
 				StatManager.GetInstance().PlayableTitleScreenComplete();
 				this.m_player.PlaySound("TimeUp_Once");
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.m_timesUpTexture, Vector3.zero, Quaternion.identity) as GameObject;
-				gameObject.transform.parent = HUD.GetInstance().transform.parent.transform;
-				gameObject.GetComponent<GUIViewTexture>().Parent = GUIViewCore.Instance;
-				gameObject.GetComponent<GUIViewTexture>().LocalPositionInPointSpace = Vector2.zero;
+				GameObject timesUp = UnityEngine.Object.Instantiate(this.m_timesUpTexture, Vector3.zero, Quaternion.identity) as GameObject;
+				timesUp.transform.parent = HUD.GetInstance().transform.parent.transform;
+				timesUp.GetComponent<GUIViewTexture>().Parent = GUIViewCore.Instance;
+				timesUp.GetComponent<GUIViewTexture>().LocalPositionInPointSpace = Vector2.zero;
 				this.m_timesUp = true;
 				if (AdMobManager.Instance != null)
 				{
