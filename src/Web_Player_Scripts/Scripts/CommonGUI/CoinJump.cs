@@ -66,15 +66,15 @@ public class CoinJump : MonoBehaviour
 			this.m_desiredPos = GUIViewCore.Instance.ObserverCamera.ScreenToWorldPoint(pt);
 			Debug.DrawLine(base.transform.position, this.m_desiredPos);
 			base.transform.position = Vector3.SmoothDamp(base.transform.position, this.m_desiredPos, ref this.m_currVelocity, this.m_blendTime);
-			float num = Vector3.Distance(base.transform.position, this.m_desiredPos);
+			float dist = Vector3.Distance(base.transform.position, this.m_desiredPos);
 			if (this.m_initialDist == -1f)
 			{
-				this.m_initialDist = num;
+				this.m_initialDist = dist;
 			}
-			float t = num / this.m_initialDist;
-			float num2 = Mathf.Lerp(0.05f, this.m_initialScale, t);
-			base.transform.localScale = new Vector3(num2, num2, num2);
-			if (num < 0.1f)
+			float t = dist / this.m_initialDist;
+			float scale = Mathf.Lerp(0.05f, this.m_initialScale, t);
+			base.transform.localScale = new Vector3(scale, scale, scale);
+			if (dist < 0.1f)
 			{
 				this.ChangeState(CoinJump.CoinState.Collected);
 			}
@@ -104,13 +104,9 @@ public class CoinJump : MonoBehaviour
 				this.m_audioClipPlayer.PlaySound("Collect_Once");
 			}
 			this.m_GUICoin.GetComponent<CollectReaction>().StartReaction(this.m_desiredPos);
-			string input = Regex.Replace(HUD.GetInstance().GetGUICoinsText().DisplayText, "[^0-9]", string.Empty);
-			int num = int.Parse(input);
-			num++;
-			GUIViewText gUICoinsText = HUD.GetInstance().GetGUICoinsText();
-			string text = string.Empty + num;
-			HUD.GetInstance().GetGUICoinsText().GetComponent<TextReaction>().GetDarkText().DisplayText = text;
-			gUICoinsText.DisplayText = text;
+			int coins = int.Parse(Regex.Replace(HUD.GetInstance().GetGUICoinsText().DisplayText, "[^0-9]", string.Empty));
+			coins++;
+			HUD.GetInstance().GetGUICoinsText().DisplayText = HUD.GetInstance().GetGUICoinsText().GetComponent<TextReaction>().GetDarkText().DisplayText = string.Empty + coins;
 			UnityEngine.Object.Destroy(base.gameObject, 1f);
 			break;
 		default:
