@@ -93,31 +93,22 @@ public class TSFlagController : MonoBehaviour
 			break;
 		case TSFlagController.FlagState.HidingIdle:
 		{
-			Renderer renderer = this.m_flagRender.renderer;
-			bool flag = false;
-			this.m_poleRender.renderer.enabled = flag;
-			renderer.enabled = flag;
+			this.m_flagRender.renderer.enabled = this.m_poleRender.renderer.enabled = false;
 			break;
 		}
 		case TSFlagController.FlagState.Waiting:
 		{
-			Renderer renderer2 = this.m_flagRender.renderer;
-			bool flag = false;
-			this.m_poleRender.renderer.enabled = flag;
-			renderer2.enabled = flag;
+			this.m_flagRender.renderer.enabled = this.m_poleRender.renderer.enabled = false;
 			break;
 		}
 		case TSFlagController.FlagState.PopOut:
 		{
-			Renderer renderer3 = this.m_flagRender.renderer;
-			bool flag = true;
-			this.m_poleRender.renderer.enabled = flag;
-			renderer3.enabled = flag;
-			int num = UnityEngine.Random.Range(0, this.m_spawnPoints.Length);
-			Vector3 position = this.m_spawnPoints[num].transform.position;
+			this.m_flagRender.renderer.enabled = this.m_poleRender.renderer.enabled = true;
+			int spawnIndex = UnityEngine.Random.Range(0, this.m_spawnPoints.Length);
+			Vector3 position = this.m_spawnPoints[spawnIndex].transform.position;
 			position = new Vector3(position.x, position.y + 5f, position.z);
 			this.m_flag.transform.position = position;
-			this.m_flag.transform.parent = this.m_spawnPoints[num].transform;
+			this.m_flag.transform.parent = this.m_spawnPoints[spawnIndex].transform;
 			this.m_flag.animation.Play("PopOut");
 			break;
 		}
