@@ -30,8 +30,7 @@ public class OScoreController : MonoBehaviour
 	{
 		if (col.tag == "Hamster")
 		{
-			int @int = PlayerPrefs.GetInt("TitleHoleSuccessCount");
-			PlayerPrefs.SetInt("TitleHoleSuccessCount", @int + 1);
+			PlayerPrefs.SetInt("TitleHoleSuccessCount", PlayerPrefs.GetInt("TitleHoleSuccessCount") + 1);
 			UnityEngine.Object.Instantiate(this.m_coinSpawnEffect, col.gameObject.transform.position, Quaternion.identity);
 			this.m_coinsSpawned = true;
 			this.SpawnCoins();
@@ -53,8 +52,8 @@ public class OScoreController : MonoBehaviour
 
 	private void SpawnCoins()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_coin, base.transform.position, Quaternion.identity) as GameObject;
-		gameObject.rigidbody.AddForce(Vector3.up * 30f, ForceMode.Impulse);
+		GameObject coin = UnityEngine.Object.Instantiate(this.m_coin, base.transform.position, Quaternion.identity) as GameObject;
+		coin.rigidbody.AddForce(Vector3.up * 30f, ForceMode.Impulse);
 		this.m_audioClipPlayer.PlaySound("InHole_Once");
 	}
 
