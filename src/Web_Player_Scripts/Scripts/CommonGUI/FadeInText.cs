@@ -66,8 +66,8 @@ public class FadeInText : MonoBehaviour
 			{
 				if (this.m_timer != null)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(this.m_timer, this.m_timer.transform.position, Quaternion.identity) as GameObject;
-					gameObject.transform.parent = HUD.GetInstance().transform.parent.transform;
+					GameObject timer = UnityEngine.Object.Instantiate(this.m_timer, this.m_timer.transform.position, Quaternion.identity) as GameObject;
+					timer.transform.parent = HUD.GetInstance().transform.parent.transform;
 				}
 				if (this.m_disableAtEnd)
 				{
