@@ -135,8 +135,8 @@ public class AdMobManager : MonoBehaviour
 		{
 			return;
 		}
-		float num = (float)Screen.width / Screen.dpi;
-		if (num > 5f)
+		float widthInches = Screen.width / Screen.dpi;
+		if (widthInches > 5f)
 		{
 			this.isTablet = true;
 			this.Initialize(this.androidBannerTabletAdMobID, null, this.position, this.isTestingAds);
@@ -183,24 +183,24 @@ public class AdMobManager : MonoBehaviour
 		{
 			return;
 		}
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			using (new AndroidJavaClass("android.util.DisplayMetrics"))
 			{
-				using (AndroidJavaObject androidJavaObject = new AndroidJavaObject("android.util.DisplayMetrics", new object[0]))
+				using (AndroidJavaObject metrics = new AndroidJavaObject("android.util.DisplayMetrics", new object[0]))
 				{
-					using (AndroidJavaObject @static = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+					using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 					{
-						using (AndroidJavaObject androidJavaObject2 = @static.Call<AndroidJavaObject>("getWindowManager", new object[0]))
+						using (AndroidJavaObject windowManager = activity.Call<AndroidJavaObject>("getWindowManager", new object[0]))
 						{
-							using (AndroidJavaObject androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getDefaultDisplay", new object[0]))
+							using (AndroidJavaObject display = windowManager.Call<AndroidJavaObject>("getDefaultDisplay", new object[0]))
 							{
-								androidJavaObject3.Call("getMetrics", new object[]
+								display.Call("getMetrics", new object[]
 								{
-									androidJavaObject
+									metrics
 								});
-								this.HeightPixels = androidJavaObject.Get<int>("heightPixels");
-								this.WidthPixels = androidJavaObject.Get<int>("widthPixels");
+								this.HeightPixels = metrics.Get<int>("heightPixels");
+								this.WidthPixels = metrics.Get<int>("widthPixels");
 							}
 						}
 					}
@@ -223,13 +223,11 @@ public class AdMobManager : MonoBehaviour
 		}
 		if (this.isTestingAds && this.androidTestDeviceIDs.Length > 0)
 		{
-			string[] array = this.androidTestDeviceIDs;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < this.androidTestDeviceIDs.Length; i++)
 			{
-				string arg = array[i];
 				this.adBannerViewController.Call("AddTestDevice", new object[]
 				{
-					arg
+					this.androidTestDeviceIDs[i]
 				});
 			}
 		}
