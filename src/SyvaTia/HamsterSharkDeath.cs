@@ -13,11 +13,11 @@ public class HamsterSharkDeath : MonoBehaviour
 	{
 		this.m_sharkFinAnim["Swim"].wrapMode = WrapMode.Once;
 		this.m_sharkFinAnim["Swim"].speed = 0f;
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_wavePrefab, this.m_waveTransform.transform.position, this.m_waveTransform.transform.rotation) as GameObject;
-		this.m_currentWave = gameObject.GetComponent<MeshTint>();
-		Color m_currentColor = Color.white;
-		m_currentColor.a = 0f;
-		this.m_currentWave.m_currentColor = m_currentColor;
+		GameObject wave = UnityEngine.Object.Instantiate(this.m_wavePrefab, this.m_waveTransform.transform.position, this.m_waveTransform.transform.rotation) as GameObject;
+		this.m_currentWave = wave.GetComponent<MeshTint>();
+		Color waveColor = Color.white;
+		waveColor.a = 0f;
+		this.m_currentWave.m_currentColor = waveColor;
 		PlayerPrefsX.SetBool("SharkShown", true);
 		if (PlayerPrefsX.GetBool("SawShown") && PlayerPrefsX.GetBool("BisectShown") && PlayerPrefsX.GetBool("ShredShown"))
 		{
@@ -27,8 +27,7 @@ public class HamsterSharkDeath : MonoBehaviour
 
 	private void Update()
 	{
-		float deltaTime = Time.deltaTime;
-		this.m_elapsedTime += deltaTime;
+		this.m_elapsedTime += Time.deltaTime;
 		if (this.m_elapsedTime > this.m_fadeOutDelay)
 		{
 			if (!this.m_fadeOutTimeSet)
@@ -36,19 +35,19 @@ public class HamsterSharkDeath : MonoBehaviour
 				this.m_fadeOutTimeSet = true;
 				this.m_currentFadeTime = this.m_fadeOutTime;
 			}
-			this.m_currentFadeTime -= deltaTime;
+			this.m_currentFadeTime -= Time.deltaTime;
 			float t = this.m_currentFadeTime / this.m_fadeOutTime;
-			Color m_currentColor = Color.white;
-			m_currentColor.a = Mathf.Lerp(0f, 1f, t);
-			this.m_currentWave.m_currentColor = m_currentColor;
+			Color waveColor = Color.white;
+			waveColor.a = Mathf.Lerp(0f, 1f, t);
+			this.m_currentWave.m_currentColor = waveColor;
 		}
 		else if (this.m_elapsedTime > this.m_fadeInDelay)
 		{
-			this.m_currentFadeTime += deltaTime;
-			float t2 = this.m_currentFadeTime / this.m_fadeInTime;
-			Color m_currentColor2 = Color.white;
-			m_currentColor2.a = Mathf.Lerp(0f, 1f, t2);
-			this.m_currentWave.m_currentColor = m_currentColor2;
+			this.m_currentFadeTime += Time.deltaTime;
+			float t = this.m_currentFadeTime / this.m_fadeInTime;
+			Color waveColor = Color.white;
+			waveColor.a = Mathf.Lerp(0f, 1f, t);
+			this.m_currentWave.m_currentColor = waveColor;
 		}
 		if (!this.m_moveFin && this.m_elapsedTime > this.m_finMoveDelay)
 		{
@@ -67,9 +66,9 @@ public class HamsterSharkDeath : MonoBehaviour
 		if (!this.m_spawnedGhost && this.m_elapsedTime > this.m_spawnGhostDelay)
 		{
 			this.m_spawnedGhost = true;
-			Vector3 position2 = base.transform.position;
-			position2.y = base.GetComponent<GroundClamp>().GetCurrentWaterY() + base.GetComponent<GroundClamp>().GetWaterAmplitude();
-			UnityEngine.Object.Instantiate(this.m_waterGhostPrefab, position2, Quaternion.identity);
+			Vector3 position = base.transform.position;
+			position.y = base.GetComponent<GroundClamp>().GetCurrentWaterY() + base.GetComponent<GroundClamp>().GetWaterAmplitude();
+			UnityEngine.Object.Instantiate(this.m_waterGhostPrefab, position, Quaternion.identity);
 		}
 		if (this.m_elapsedTime > this.m_waitToFinishDelay)
 		{
