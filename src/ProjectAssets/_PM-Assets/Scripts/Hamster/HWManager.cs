@@ -110,10 +110,7 @@ public class HWManager : MonoBehaviour
 		//Increment and update the UI.
 		m_coinsEarned++;
 
-		GUIViewText coinText = HUD.GetInstance().GetGUICoinsText();
-		string num = string.Empty + m_coinsEarned;
-		HUD.GetInstance().GetGUICoinsText().GetComponent<TextReaction>().GetDarkText().DisplayText = num;
-		coinText.DisplayText = num;
+		HUD.GetInstance().GetGUICoinsText().DisplayText = HUD.GetInstance().GetGUICoinsText().GetComponent<TextReaction>().GetDarkText().DisplayText = string.Empty + m_coinsEarned;
 	}
 
 	public void Reset()
@@ -128,9 +125,6 @@ public class HWManager : MonoBehaviour
 		m_coinsEarned = 0;
 
 		//Update the UI.
-		GUIViewText coinText = HUD.GetInstance().GetGUICoinsText();
-		string num = string.Empty + m_coinsEarned;
-		HUD.GetInstance().GetGUICoinsText().GetComponent<TextReaction>().GetDarkText().DisplayText = num;
-		coinText.DisplayText = num;
+		HUD.GetInstance().GetGUICoinsText().DisplayText = HUD.GetInstance().GetGUICoinsText().GetComponent<TextReaction>().GetDarkText().DisplayText = string.Empty + m_coinsEarned;
 	}
 }
