@@ -20,7 +20,6 @@ public class EventCamera : MonoBehaviour
     private Vector3 m_currentRotVelocity = Vector3.zero; 	// Rate of change of rotation, used for calculating smooth damp.
     public float m_followSmoothTime = 1.0f;
     private float m_smoothRotRate = 0.3f;
-    private float m_orbitAng = 0.0f;				// Angle that the camera orbits around.
     public float m_orbitRate = 0.0f;				// Adjustment rate of the orbit.
 
     public bool m_isOrbit = false;					// If true, event camera will orbit instead of watching.
@@ -177,7 +176,6 @@ public class EventCamera : MonoBehaviour
 			break;
 		case CameraBehavior.ORBIT:
 			// Calculation for orbiting.
-			m_orbitAng += Time.deltaTime;
 			transform.RotateAround(m_target.transform.position, Vector3.up, m_orbitRate * Time.deltaTime * Mathf.Rad2Deg);
 			transform.LookAt(m_target.transform.position);
 			break;

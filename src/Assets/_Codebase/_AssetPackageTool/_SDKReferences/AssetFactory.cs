@@ -644,11 +644,6 @@ public class AssetFactory : MonoBehaviour
             m_assetDataBase.Clear();
             m_assetDataBase = null;
         }
-
-        if (destroy == true)
-        {
-            m_assetDataBase = null; 
-        }
         
         PendingAssetsGroups.Clear(); 
         m_pendingAssetsGroups = null;
