@@ -255,19 +255,23 @@ public class J34_VelcroManiaTests : MinigameTest
 		NoScriptErrors();
 	}
 
-	// Each face scores by its collider's name; "Spikes" costs a life instead; any other name scores nothing.
+	// Each face scores by its collider's name, a high score with the happy sound, a low one with the sad; "Spikes" costs a
+	// life instead; any other name scores nothing.
 	[Theory]
-	[InlineData("90point", 90, 3)]
-	[InlineData("Spikes", 0, 2)]
-	[InlineData("Rock", 0, 3)]
-	public void J34_ScoreComesFromTheNameOfTheColliderHit(string face, int score, int lives)
+	[InlineData("90point", 90, 3, "ScoreHigh_Once")]
+	[InlineData("20point", 20, 3, "ScoreLow_Once")]
+	[InlineData("Spikes", 0, 2, null)]
+	[InlineData("Rock", 0, 3, null)]
+	public void J34_ScoreComesFromTheNameOfTheColliderHit(string face, int score, int lives, string sound)
 	{
 		BuildVelcro();
 		Target(face, 20f, face.EndsWith("point") ? "Splat" : "Stone");
+		foreach (string s in new[] { "ScoreHigh_Once", "ScoreLow_Once" }) Sound(Manager, s);
 		Fire();
 		Host.RunSeconds(1f);
 		Assert.Equal(score, Manager.GetScore());
 		Assert.Equal(lives, Manager.GetLives());
+		foreach (string s in new[] { "ScoreHigh_Once", "ScoreLow_Once" }) Assert.Equal(s == sound, J09_CourseSelectTests.Played("Manager", s));
 		NoScriptErrors();
 	}
 

@@ -77,9 +77,11 @@ public class J35_TargetMinigameTests : MinigameTest
 		Host.SetTouches(Host.MakeTouch(0, handle + new Vector2(240, 0), TouchPhase.Ended)); Host.RunFrames(1);
 		Host.SetTouches(); Host.RunSeconds(1f);
 		Assert.True(Manager.GetCannon().GetCannonBase().transform.forward.x < -0.2f);
+		Sound(Manager, "ScoreHigh_Once");
 		Host.TouchTap(OnScreen(new Vector3(0, 1, 0)));
 		Host.RunSeconds(1f);
 		Assert.Equal(90, Manager.GetScore());
+		Assert.True(J09_CourseSelectTests.Played("Manager", "ScoreHigh_Once"));
 
 		Host.RunSeconds(63f);
 		Assert.Equal("EndGameScreen", m_core.ActiveController.name);

@@ -155,10 +155,10 @@ public class VMManager : MonoBehaviour {
 		
 		// If the user hit a low score play a sad sound, if high play happy one.
 		if (hitScore <= 40) {
-			Invoke("PlayHiScoreSound", 0.25f);
+			Invoke("PlayLoScoreSound", 0.25f);
 		}
 		else {
-			Invoke("PlayLoScoreSound", 0.25f);
+			Invoke("PlayHiScoreSound", 0.25f);
 		}
 		
 		// The time has ended.

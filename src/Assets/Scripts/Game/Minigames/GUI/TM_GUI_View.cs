@@ -122,11 +122,11 @@ public class TargetMinigameManager : MonoBehaviour
 
         if (hitScore <= 40)
         {
-            Invoke("PlayHiScoreSound", 0.25f);
+            Invoke("PlayLoScoreSound", 0.25f);
         }
         else
         {
-            Invoke("PlayLoScoreSound", 0.25f);
+            Invoke("PlayHiScoreSound", 0.25f);
         }
 
         if (!m_failGame && m_restSeconds > 0)
