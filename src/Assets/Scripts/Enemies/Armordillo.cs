@@ -190,6 +190,7 @@ public class Armordillo : MonoBehaviour
                     transform.position = Vector3.Lerp(transform.position, m_hamster.transform.position, Mathf.SmoothStep(0.0f, 1.0f, progress));
                     if (Vector3.Distance(transform.position, m_hamster.transform.position) < 1.0f && !m_armordillo.GetComponent<Animation>().isPlaying)
                     {
+                        m_isBodySlamming = false;
                         ChangeState(ArmordilloState.RotateToPoint);
                     }
                     break;
