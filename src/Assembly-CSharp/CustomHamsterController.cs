@@ -113,8 +113,8 @@ public class CustomHamsterController : MonoBehaviour
 		m_hamster.transform.parent = null;
 		m_hamster.transform.position = m_offWorldPos;
 		m_hamster = hamster;
-		m_hamster.transform.localPosition = Vector3.zero;
 		m_hamster.transform.parent = base.transform;
+		m_hamster.transform.localPosition = Vector3.zero;
 	}
 
 	public GameObject GetCustomHamster()
