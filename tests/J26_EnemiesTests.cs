@@ -1,6 +1,7 @@
 // J26 enemies and hazards: a seagull the hamster knocks out of the air (Seagull, SeagullFlightMessageForwarder) pays its
 // coins and is filmed falling by the drama camera; a Hurtle (ReflectingAreaEnemy, TurtleCollisionForwarder) hit on its
-// head while out of its shell explodes; a fan's wind (WindForce) blows the flying hamster only while it runs.
+// head while out of its shell explodes; a Kat (HomingEnemy) run down by the peppered hamster explodes and pays; a fan's
+// wind (WindForce) blows the flying hamster only while it runs.
 using UnityEngine;
 using Xunit;
 
@@ -139,6 +140,56 @@ public class J26_EnemiesTests : GolfHoleTest
 		Assert.True(hurtle == null);
 		Host.RunSeconds(3f);
 		Assert.Equal("3", Hud.GetGUICoinsText().DisplayText);
+		NoScriptErrors();
+	}
+
+	// A Kat (HomingEnemy) with its parts: the body (metal) with its animations, treads, smoke and tread dust, the
+	// explosion that breaks 3.5 s after it starts, and the coins it leaves.
+	static HomingEnemy Kat(Vector3 at)
+	{
+		HomingEnemy kat = Make<HomingEnemy>("HomingCat");
+		kat.transform.position = at;
+		kat.gameObject.AddComponent<AudioClipPlayer>();
+		kat.m_cat = Child("Kat", kat.transform);
+		Anim(kat.m_cat, "Eat", "Idle", "Idle_chomp", "Reveal", "Alart", "Shake", "Move_chomp");
+		Collider body = kat.m_cat.AddComponent<Collider>();
+		body.size = new Vector3(4, 4, 4);
+		body.material = new PhysicMaterial("Metal");
+		kat.m_attackTrigger = Child("AttackTrigger", kat.transform);
+		kat.m_treadLeft = Tread("LeftTread", kat.gameObject);
+		kat.m_treadRight = Tread("RightTread", kat.gameObject);
+		kat.m_heartTransform = kat.m_smokeTransform = kat.m_treadLeftKickupTransformRear = kat.m_treadRightKickupTransformRear =
+			kat.m_treadLeftKickupTransformFront = kat.m_treadRightKickupTransformFront = Child("Heart", kat.transform);
+		kat.m_smokeParticleEffectPrefab = kat.m_treadKickupEffectPrefab = kat.m_lesserTreadKickupEffectPrefab = Effect("Smoke");
+		kat.m_smokeParticleEffectPrefab.AddComponent<ParticleSystem>();
+		kat.m_cannonChunkMeshEmitters = new ParticleSystem[0];
+		kat.m_MGSSpotted = Part<ParticleSystem>("Spotted", kat.gameObject);
+		kat.m_deathParticleEffectPrefab = Host.Prefab("KatExplosion");
+		kat.m_deathParticleEffectPrefab.AddComponent<BreakableEmitter>().m_breakablePieces = new GameObject[0];
+		kat.m_deathParticleEffectPrefab.GetComponent<BreakableEmitter>().m_breakableSpawnDelay = 3.5f;
+		kat.m_reward = Make<EnemyDeathReward>("KatReward", kat.transform);
+		kat.m_reward.m_numToSpawn = 2;
+		kat.m_reward.m_rewardPrefab = RewardCoin();
+		return kat;
+	}
+
+	// The pepper-charged hamster runs into a Kat: the Kat explodes and pays its coins, and the shot goes on, failing nothing.
+	[Fact]
+	public void J26_KatRunDownByThePepperedHamsterExplodesAndPays()
+	{
+		SeaHole(gm => gm.m_numberOfJalapenos = 1);
+		GameObject.Find("Fairway").transform.parent = new GameObject("Island").transform;
+		GameObject hamster = Fire();
+		Host.RunSeconds(1.5f);
+		Hud.EnableJalapeno(Hud.m_jalBtn);
+		HomingEnemy kat = Kat(hamster.transform.position + hamster.transform.forward * 12f);
+		Assert.True(WaitFor(() => kat.IsExploding(), 10f));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("AchievementKillTotal"));
+		Host.RunSeconds(5f);
+		Assert.True(kat == null);
+		Host.RunSeconds(3f);
+		Assert.Equal("2", Hud.GetGUICoinsText().DisplayText);
+		Assert.Equal(0, HamsterLife.GetInstance().GetNumOfDeaths());
 		NoScriptErrors();
 	}
 }

@@ -574,15 +574,13 @@ public class HomingEnemy : MonoBehaviour
 		GameManager.GetInstance().SwitchToDramaCatCamera(m_heartTransform, true);
 		AchievementManager.GetInstance().AddAchievementProgress("KillTotal",1);
 
-		ChangeState(CatState.EXPLODING);
-
-
 		if ( HamsterLife.GetInstance().GetNumOfLives() > 0 ||
 			 JalapenoController.GetInstance().JalapenoEnabled() )
 		{
 			m_spawnReward = true;
 		}
-			
+
+		ChangeState(CatState.EXPLODING);
 	}
 
 	private void SpawnReward()
