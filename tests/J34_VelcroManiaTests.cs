@@ -266,12 +266,13 @@ public class J34_VelcroManiaTests : MinigameTest
 	{
 		BuildVelcro();
 		Target(face, 20f, face.EndsWith("point") ? "Splat" : "Stone");
-		foreach (string s in new[] { "ScoreHigh_Once", "ScoreLow_Once" }) Sound(Manager, s);
+		string[] scoreSounds = { "ScoreHigh_Once", "ScoreLow_Once" };
+		foreach (string s in scoreSounds) Sound(Manager, s);
 		Fire();
 		Host.RunSeconds(1f);
 		Assert.Equal(score, Manager.GetScore());
 		Assert.Equal(lives, Manager.GetLives());
-		foreach (string s in new[] { "ScoreHigh_Once", "ScoreLow_Once" }) Assert.Equal(s == sound, J09_CourseSelectTests.Played("Manager", s));
+		foreach (string s in scoreSounds) Assert.Equal(s == sound, J09_CourseSelectTests.Played("Manager", s));
 		NoScriptErrors();
 	}
 
